@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MusicPlayer:MonoBehaviour {
+
+    void Start() {
+        GameObject.DontDestroyOnLoad(this.transform.gameObject);
+    }
+}

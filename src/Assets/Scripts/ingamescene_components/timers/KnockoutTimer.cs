@@ -1,0 +1,61 @@
+using UnityEngine;
+
+/*
+ *  Description :   
+ *      11/15/2017 -- Switched to delta timing.
+ */
+public class KnockoutTimer : MonoBehaviour {
+
+    private const float K_DURATION = 2.0f;
+    private float _timer;
+    private bool _paused;
+    private bool _shortened;
+
+
+    // Use this for initialization
+    void Start()
+    {
+        _timer = K_DURATION;
+        _shortened = false;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (!_paused)
+        {
+            _timer -= Time.deltaTime;
+
+            if (_timer < 0.0f)
+            {
+                gameObject.SendMessage("OnKnockoutCompleted");
+                Destroy(this);
+            }
+        }
+    }
+
+    public void Pause(bool aDoPause)
+    {
+        _paused = aDoPause;
+    }
+
+    public void Reset()
+    {
+        _timer = K_DURATION;
+    }
+
+    public void Cancel()
+    {
+        Destroy(this);
+    }
+
+    public void Shorten()
+    {
+        if (!_shortened)
+        {
+            _timer = _timer / 2.0f;
+        }
+
+        _shortened = true;
+    }
+}
