@@ -1015,7 +1015,7 @@ public class World : MonoBehaviour
 		//		- set sprites according to tests results
 
 		// GROUND section
-		if ( _level.HasRunners() && _decorObject.GetComponent<Decor>().Ground.AmbientLighting != LightingTypesEnum.none )
+		if ( _level.HasRunners() && _decorObject.GetComponent<Decor>().Ground.AmbientLighting != Decor.DecorAmbientLighting.Sunlight )
 		{
 			
 			// Extract light sources
@@ -1054,7 +1054,7 @@ public class World : MonoBehaviour
 			// End ground
 		}
 
-		if ( _level.HasFlyers() && _decorObject.GetComponent<Decor>().Sky.AmbientLighting != LightingTypesEnum.none )
+		if ( _level.HasFlyers() && _decorObject.GetComponent<Decor>().Sky.AmbientLighting != Decor.DecorAmbientLighting.Sunlight )
 		{
 
 			// Extract light sources
@@ -1093,7 +1093,7 @@ public class World : MonoBehaviour
 			// End sky
 		}
 
-		if ( _level.HasBottomRacers() && _decorObject.GetComponent<Decor>().Bottom.AmbientLighting != LightingTypesEnum.none )
+		if ( _level.HasBottomRacers() && _decorObject.GetComponent<Decor>().Bottom.AmbientLighting != Decor.DecorAmbientLighting.Sunlight )
 		{
 			// Extract light sources
 			List<GameObject>	aLightSources	= _bottomTrackScript.GetLightSources();

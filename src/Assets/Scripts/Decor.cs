@@ -13,7 +13,7 @@ public class SkyDecor
     [Range(0, 100), Tooltip("In percentage of the play speed.")]
     public float ShallowParallaxSpeed = 0;
     
-    public Decor.DecorAmbientLighting AmbientLighting = null;
+    public Decor.DecorAmbientLighting AmbientLighting = Decor.DecorAmbientLighting.Sunlight;
     
     [Tooltip("Vertical position of tunnels (obstacles) when there is no bottom racers. The difference between high and normal cruising levels will be added to set the position of tunnels when there are bottom racers.")]
     public float TunnelsY = 0;
@@ -30,7 +30,7 @@ public class SkyDecor
 [Serializable]
 public class GroundDecor
 {
-    public Decor.DecorAmbientLighting AmbientLighting = null;
+    public Decor.DecorAmbientLighting AmbientLighting = Decor.DecorAmbientLighting.Sunlight;
     public Sprite LightingDeviceSprite = null;
     [Tooltip("Vertical position of lighting devices when there is no bottom racers. The difference between high and normal cruising levels will be added to set the position of lighting devices when there are bottom racers.")]
     public float LightingDeviceY = 0;
@@ -54,7 +54,7 @@ public class GroundDecor
 [Serializable]
 public class BottomDecor
 {
-    public Decor.DecorAmbientLighting AmbientLighting = null;
+    public Decor.DecorAmbientLighting AmbientLighting = Decor.DecorAmbientLighting.Sunlight;
     public Sprite LightingDeviceSprite = null;
     public Sprite LightingDeviceDarkSprite = null;
     public float LightingDeviceY = 0;

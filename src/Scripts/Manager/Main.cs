@@ -402,7 +402,7 @@ public class Main : MonoBehaviour {
 
             if (nextWorld != WorldsEnum.NoWorlds) {
                 // check if this new world is a purchase or free trial
-                if (gameData.GetEpisodeAcquisitionType(nextWorld) == EpisodeAcquisitionEnum.trialOrPurchase
+                if (gameData.GetEpisodeAcquisitionType(nextWorld) == EpisodeAcquisitionTypeEnum.trialOrPurchase
                     || gameData.DoesEpisodeNeedToBeBought(nextWorld)) {
                     // display a popup overlayed on top of the podium screen
                     ChangeSelectedWorld(nextWorld);

@@ -77,7 +77,7 @@ public class WorldPodium : MonoBehaviour
         _crashBonusPopup = GameObject.Find("CrashBonusPopUp");
         _crashBonusPopup.SetActive(false);
 
-        if (_decorObject.GetComponent<Decor>().Ground.AmbientLighting == DecorBackgroundLightingEnum.lights)
+        if (_decorObject.GetComponent<Decor>().Ground.AmbientLighting != Decor.DecorAmbientLighting.Sunlight)
         {
             GameObject.Find("LightingDevices").SetActive(true);
 

@@ -107,7 +107,7 @@ public class Runner : Racer {
             typeof(SpriteRenderer)
         );
         _Shadow.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("shadow_racer_gamescene");
-        if (_TrackType == World.TrackType.ground)
+        if (_TrackType == TrackTypesEnum.ground)
         {
             _Shadow.GetComponent<SpriteRenderer>().sortingLayerName = "layerGroundShadows";
         }

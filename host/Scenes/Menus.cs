@@ -1,0 +1,7 @@
+namespace TinyDerby.Host
+{
+    public static partial class Scenes
+    {
+        static void RegisterMenus() { }
+    }
+}

@@ -1,0 +1,112 @@
+// Stands in for UnityEngine.UI and UnityEngine.Events: Text, Image, Button (its onClick holds the listeners
+// the scene builder wires, by target and method name as Unity's inspector does, so that a copied prefab calls
+// its own copy), Canvas and CanvasScaler. Nothing is drawn: the host's `look` reads these.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    [Serializable]
+    public class PersistentCall
+    {
+        public Object Target;
+        public string MethodName;
+        public Object ObjectArgument;
+        public bool HasArgument;
+    }
+
+    public class UnityEvent
+    {
+        private readonly List<PersistentCall> _persistentCalls = new List<PersistentCall>();
+        private readonly List<UnityAction> _listeners = new List<UnityAction>();
+
+        /// <summary>What the inspector wires: a method of the target (a component or object), with an optional object argument.</summary>
+        public void AddPersistentListener(Object target, string methodName) =>
+            _persistentCalls.Add(new PersistentCall { Target = target, MethodName = methodName });
+        public void AddPersistentListener(Object target, string methodName, Object argument) =>
+            _persistentCalls.Add(new PersistentCall { Target = target, MethodName = methodName, ObjectArgument = argument, HasArgument = true });
+        public void AddListener(UnityAction call) => _listeners.Add(call);
+        public void RemoveListener(UnityAction call) => _listeners.Remove(call);
+        public void RemoveAllListeners() => _listeners.Clear();
+        public int GetPersistentEventCount() => _persistentCalls.Count;
+
+        public void Invoke()
+        {
+            foreach (PersistentCall call in _persistentCalls.ToList())
+            {
+                if (!call.Target) continue;
+                MethodInfo m = Messages.Find(call.Target.GetType(), call.MethodName, call.HasArgument ? 1 : 0)
+                    ?? throw new MissingMethodException(call.Target.GetType().Name, call.MethodName);
+                Messages.Invoke(m, call.Target, call.HasArgument ? new object[] { call.ObjectArgument } : new object[0]);
+            }
+            foreach (UnityAction listener in _listeners.ToList()) listener();
+        }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    using UnityEngine.Events;
+
+    public class Graphic : Behaviour
+    {
+        public Color color { get; set; } = Color.white;
+        public RectTransform rectTransform => transform as RectTransform;
+    }
+
+    public class MaskableGraphic : Graphic { }
+
+    public class Text : MaskableGraphic
+    {
+        public string text { get; set; } = "";
+        public int fontSize { get; set; } = 14;
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public Sprite sprite { get; set; }
+        public float fillAmount { get; set; } = 1f;
+        public bool preserveAspect { get; set; }
+    }
+
+    public class Selectable : Behaviour
+    {
+        public bool interactable { get; set; } = true;
+    }
+
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+
+        /// <summary>A tap on the button: nothing when it is disabled, inactive or not interactable.</summary>
+        public bool Tap()
+        {
+            if (!enabled || !interactable || !gameObject.activeInHierarchy) return false;
+            onClick.Invoke();
+            return true;
+        }
+    }
+
+    public class CanvasScaler : Behaviour
+    {
+        public Vector2 referenceResolution { get; set; } = new Vector2(2048, 1536);
+        public float matchWidthOrHeight { get; set; }
+    }
+}
+
+namespace UnityEngine
+{
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
+    public class Canvas : Behaviour
+    {
+        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
+        public float scaleFactor { get; set; } = 1f;
+    }
+}

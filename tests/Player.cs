@@ -1,0 +1,38 @@
+// Plays the game through the host's own command reader, as a player at the keyboard does.
+using System;
+using System.IO;
+using TinyDerby.Host;
+using UnityEngine;
+
+namespace TinyDerby.Tests
+{
+    public sealed class Player : IDisposable
+    {
+        private readonly StringWriter _output = new StringWriter();
+        public string PrefsFile { get; }
+        public Game Game { get; }
+
+        public Player(string prefsFile = null)
+        {
+            PrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "tinyderby-" + Guid.NewGuid() + ".prefs");
+            Billing.Store.Reset();
+            Social.Reset();
+            UnityEngine.Analytics.Analytics.Events.Clear();
+            UnityEngine.Debug.Errors.Clear();
+            Game = new Game(PrefsFile, _output);
+            Game.Start();
+        }
+
+        /// <summary>Runs the commands and returns what they printed.</summary>
+        public string Run(params string[] commands)
+        {
+            _output.GetStringBuilder().Clear();
+            foreach (string command in commands) Game.Run(command);
+            return _output.ToString();
+        }
+
+        public string Look() => Run("look");
+
+        public void Dispose() { }
+    }
+}
