@@ -25,7 +25,7 @@ namespace TinyDerby.Host
         /// <summary>True once the game asked to quit or the player said quit.</summary>
         public bool Over { get; private set; }
 
-        /// <summary>Registers every scene and prefab, then loads the boot scene and lets its first frame run.</summary>
+        /// <summary>Registers every scene and prefab, then loads the boot scene and lets it open the main menu.</summary>
         public void Start()
         {
             Engine.Reset();
@@ -33,7 +33,7 @@ namespace TinyDerby.Host
             SceneManager.sceneLoaded += (scene, mode) => _output.WriteLine("scene " + scene.name);
             Scenes.RegisterAll();
             Engine.LoadSceneNow(BootScene);
-            Frames(1);
+            Wait(0.1f);
         }
 
         public void Frames(int count)

@@ -189,6 +189,11 @@ namespace UnityEngine
         private int _nextEvent;
         public float speed { get; set; } = 1f;
         public readonly List<string> Triggers = new List<string>();
+        /// <summary>The host's default state: the clip played each time the object becomes active, as Unity's Animator does.</summary>
+        public string defaultState { get; set; }
+        /// <summary>The host's stand-in for a scene's event relay: the clips' events go to this object instead of the Animator's own.</summary>
+        public GameObject eventReceiver { get; set; }
+        private int _lastTick = -2;
 
         /// <summary>The host binds a trigger to a clip of that length and its events (time, message).</summary>
         public void Bind(string trigger, float length, params (float at, string message)[] events) =>
@@ -208,13 +213,15 @@ namespace UnityEngine
 
         internal override void EngineTick()
         {
+            if (defaultState != null && Time.frameCount != _lastTick + 1) SetTrigger(defaultState);
+            _lastTick = Time.frameCount;
             if (_playing == null) return;
             var clip = _clips[_playing];
             float elapsed = (Time.time - _started) * speed;
             while (_playing != null && _nextEvent < clip.events.Length && elapsed >= clip.events[_nextEvent].at - 1e-6f)
             {
                 string playing = _playing;
-                gameObject.SendMessage(clip.events[_nextEvent++].message, SendMessageOptions.DontRequireReceiver);
+                (eventReceiver ?? gameObject).SendMessage(clip.events[_nextEvent++].message, SendMessageOptions.DontRequireReceiver);
                 if (_playing != playing) return;
             }
             if (elapsed >= clip.length && _nextEvent >= clip.events.Length) _playing = null;

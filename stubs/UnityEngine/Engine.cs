@@ -259,7 +259,11 @@ namespace UnityEngine
 
         internal static void QueueLoad(string name, LoadSceneMode mode, AsyncOperation operation)
         {
-            if (!_sceneBuilders.ContainsKey(name)) throw new ArgumentException($"Scene '{name}' couldn't be loaded because it has not been added to the build settings");
+            if (!_sceneBuilders.ContainsKey(name))
+            {
+                Debug.LogError($"Scene '{name}' couldn't be loaded because it has not been added to the build settings");
+                return;
+            }
             _loads.Add((name, mode, operation));
         }
 
