@@ -4,6 +4,8 @@ using System.IO;
 using TinyDerby.Host;
 using UnityEngine;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace TinyDerby.Tests
 {
     public sealed class Player : IDisposable
