@@ -14,13 +14,18 @@ namespace TinyDerby.Tests
         public string PrefsFile { get; }
         public Game Game { get; }
 
+        private readonly bool _ownsPrefs;
+
         public Player(string prefsFile = null)
         {
+            _ownsPrefs = prefsFile == null;
             PrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "tinyderby-" + Guid.NewGuid() + ".prefs");
             Billing.Store.Reset();
             Social.Reset();
             UnityEngine.Analytics.Analytics.Events.Clear();
             UnityEngine.Debug.Errors.Clear();
+            // a new run of the game starts with the static state a new process has
+            typeof(Main).GetField("_selectedWorldName", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, WorldsEnum.stadium);
             Game = new Game(PrefsFile, _output);
             Game.Start();
         }
@@ -35,6 +40,9 @@ namespace TinyDerby.Tests
 
         public string Look() => Run("look");
 
-        public void Dispose() { }
+        public void Dispose()
+        {
+            if (_ownsPrefs) File.Delete(PrefsFile);
+        }
     }
 }
