@@ -9,9 +9,6 @@ namespace TinyDerby.Tests
     {
         private static readonly string[] Languages = { "english", "french", "italian", "german", "spanish", "chinese" };
 
-        // the main menu opens on the page of the last episode chosen (a static of Main): back to the first page
-        private static readonly string[] FirstPage = Enumerable.Repeat("tap PreviousButton", 3).ToArray();
-
         private static Player OpenOptions(string prefsFile = null)
         {
             Player player = new Player(prefsFile);
@@ -62,23 +59,18 @@ namespace TinyDerby.Tests
         public void AudioButtonsTurnTheirSoundsOffAndOnAndTheStateLasts(string button, string silenced, string untouched)
         {
             bool music = button == "MusicButton";
-            string prefsFile;
-            using (Player player = OpenOptions())
-            {
-                player.Run("tap " + button, "wait 1");
-                AssertShows(player.Look(), Labels("english", !music, music));
-                Assert.True(Source(silenced).mute);
-                Assert.False(Source(untouched).mute);
-                prefsFile = player.PrefsFile;
-            }
-            using (Player again = OpenOptions(prefsFile))
-            {
-                AssertShows(again.Look(), Labels("english", !music, music));
-                Assert.True(Source(silenced).mute);
-                again.Run("tap " + button, "wait 1");
-                AssertShows(again.Look(), Labels("english"));
-                Assert.False(Source(silenced).mute);
-            }
+            using Player player = OpenOptions();
+            player.Run("tap " + button, "wait 1");
+            AssertShows(player.Look(), Labels("english", !music, music));
+            Assert.True(Source(silenced).mute);
+            Assert.False(Source(untouched).mute);
+
+            using Player again = OpenOptions(player.PrefsFile);
+            AssertShows(again.Look(), Labels("english", !music, music));
+            Assert.True(Source(silenced).mute);
+            again.Run("tap " + button, "wait 1");
+            AssertShows(again.Look(), Labels("english"));
+            Assert.False(Source(silenced).mute);
         }
 
         [Fact]
@@ -100,7 +92,6 @@ namespace TinyDerby.Tests
                 player.Run("tap Button_Options", "wait 1", "tap LanguageButton", "wait 1");
                 AssertShows(player.Look(), Labels(language));
                 player.Run("back", "wait 1");
-                player.Run(FirstPage);
                 AssertShows(player.Look(), "scene sceneMain", "PlayWord " + Texts(language).PlayButtonWord.name + " 0 -100");
             }
         }
@@ -110,7 +101,7 @@ namespace TinyDerby.Tests
         {
             using Player player = new Player();
             Billing.Store.Paid = true;
-            player.Run(FirstPage.Concat(new[] { "tap NextButton", "wait 1", "tap PlayButton", "wait 1" }).ToArray());
+            player.Run("tap NextButton", "wait 1", "tap PlayButton", "wait 1");
             Assert.Equal(EpisodeAvailabilityEnum.unlocked, Data.GetEpisodeAvailability(WorldsEnum.city));
             Level first = Data.GameLevels[0];
             first.CheckAndSetBestScore(3);
@@ -158,7 +149,6 @@ namespace TinyDerby.Tests
             AssertShows(seen, "Golem golem 0 0");
             Assert.Contains("UnlockTapped", GameObject.Find("Golem").GetComponent<Animator>().Triggers);
             player.Run("back", "wait 1");
-            player.Run(FirstPage);
             for (int page = 0; page < 4; page++)
             {
                 AssertShows(player.Look(), "PlayButton playbutton_play 0 -100");

@@ -1,4 +1,7 @@
 // The tutorials, played as a new player does: before a level, from the tutorials menu, from the pause menu.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -6,13 +9,18 @@ namespace TinyDerby.Tests
 {
     public class TutorialsTests
     {
+        private static readonly string[] OpenLevelOneTutorial = { "tap PlayButton", "wait 1", "tap LevelButton", "wait 1" };
+        private static readonly string[] PauseLevelOneRace = OpenLevelOneTutorial.Concat(new[] { "tap NextButton", "wait 3", "tap Button_Pause", "wait 1" }).ToArray();
+        private static readonly string[] UnlockAll = { "tap Button_Options", "wait 1", "tap UnlockButton", "wait 3", "tap BackButton", "wait 1" };
+
         private static bool MusicPlaying => GameObject.Find("MusicPlayer").GetComponent<AudioSource>().isPlaying;
 
         /// <summary>Level 1-1's tutorial seen (its Next taken), then back from the countdown to the main menu.</summary>
         private static Player HowToPlaySeen()
         {
             Player player = new Player();
-            player.Run("tap PlayButton", "wait 1", "tap LevelButton", "wait 1", "tap NextButton", "back", "wait 0.5");
+            player.Run(OpenLevelOneTutorial);
+            player.Run("tap NextButton", "back", "wait 0.5");
             return player;
         }
 
@@ -20,7 +28,7 @@ namespace TinyDerby.Tests
         public void LevelTutorialShowsItsTextsThenNextGoesToTheCountdown()
         {
             using var player = new Player();
-            player.Run("tap PlayButton", "wait 1", "tap LevelButton", "wait 1");
+            player.Run(OpenLevelOneTutorial);
             string seen = player.Look();
             Assert.Contains("scene sceneTutorial_HowToPlay", seen);
             Assert.Contains("Text_Title: HOW TO PLAY", seen);
@@ -73,8 +81,8 @@ namespace TinyDerby.Tests
         public void SwapTutorialPlaysItsSequenceThenGoesOnOrCloses()
         {
             using var player = new Player();
-            player.Run("tap Button_Options", "wait 1", "tap UnlockButton", "wait 3", "tap BackButton", "wait 1",
-                "tap PlayButton", "wait 1", "tap LevelButton 4", "wait 2.5");
+            player.Run(UnlockAll);
+            player.Run("tap PlayButton", "wait 1", "tap LevelButton 4", "wait 2.5");
             Assert.Contains("Text_Title: SWAP", player.Look());
             Assert.DoesNotContain("Runner1", player.Look());
             player.Run("touch 1024 768", "wait 2.2");
@@ -89,6 +97,59 @@ namespace TinyDerby.Tests
             Assert.Contains("scene sceneTutorials", closed);
             Assert.DoesNotContain("Text_Title", closed);
             Assert.True(MusicPlaying);
+        }
+
+        [Fact]
+        public void PauseOpensTheLevelsTutorialOnTopOfTheRace()
+        {
+            using var player = new Player();
+            player.Run(PauseLevelOneRace);
+            Assert.Contains("scene sceneTutorial_HowToPlay", player.Run("tap Button_Tutorial", "wait 1"));
+            string opened = player.Look();
+            Assert.Contains("Text_Title: HOW TO PLAY", opened);
+            Assert.Contains("LevelLabel: 1-1", opened);
+            player.Run("tap NextPageButton", "wait 1");
+            Assert.Contains("scene sceneTutorial_HowToPlay2", player.Look());
+            Assert.DoesNotContain("Text_GoodGuy", player.Look());
+            Assert.Contains("Button_Resume", player.Look());
+        }
+
+        [Fact]
+        public void ReplayFromPauseOrPodiumSkipsTheTutorial()
+        {
+            using var player = new Player();
+            player.Run(PauseLevelOneRace);
+            string replayed = player.Run("tap Button_Replay", "wait 3");
+            Assert.Contains("scene sceneCountdown", replayed);
+            Assert.DoesNotContain("sceneTutorial", replayed);
+            Assert.Contains("scene scenePodium", player.Run("wait 35"));
+            replayed = player.Run("tap Button_Replay", "wait 3");
+            Assert.Contains("scene sceneGame", replayed);
+            Assert.DoesNotContain("sceneTutorial", replayed);
+        }
+
+        [Fact]
+        public void EveryLevelsTutorialShowsAllItsTextsFilled()
+        {
+            using var player = new Player();
+            player.Run(UnlockAll);
+            var opened = new HashSet<string>();
+            foreach (string world in new[] { "stadium", "city", "forest", "mines" })
+            {
+                player.Run("tap Button_Race", "wait 1", "tap WorldButton_" + world, "wait 1");
+                for (int level = 1; level <= 4; level++)
+                {
+                    string seen = player.Run("tap LevelButton " + level, "wait 1", "look", "back", "wait 0.5");
+                    Match scene = Regex.Match(seen, @"scene (sceneTutorial_\w+)");
+                    if (!scene.Success) continue;
+                    opened.Add(scene.Groups[1].Value);
+                    Assert.Matches(@"Text_Title: \S", seen);
+                    Assert.DoesNotMatch(@"(?m)^Text_\w+: $", seen);
+                }
+                player.Run("back", "wait 0.5");
+            }
+            Assert.Equal(15, opened.Count);
+            Assert.Empty(UnityEngine.Debug.Errors);
         }
 
         [Fact]

@@ -6,6 +6,10 @@ namespace TinyDerby.Host
         public static void RegisterAll()
         {
             RegisterMenus();
+            RegisterRace();
+            RegisterPodium();
+            RegisterOptions();
+            RegisterTutorials();
         }
     }
 }
