@@ -1,0 +1,235 @@
+// The race played through the host (jobs 7 to 11), then the rules it rests on: how a race ends, the crash
+// dummy's hold-up, the open-area check for placing hazards, packing, and the special racers' rules.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+namespace TinyDerby.Tests
+{
+    public class RaceTests
+    {
+        private const string Menus = "tap Button_Race|tap WorldButton_{0}|tap LevelButton {1}|wait 1|tap NextButton|wait {2}";
+
+        /// <summary>A race of that level (all levels unlocked by default), Random seeded, hazard buttons up.</summary>
+        private static Player Race(string world, int level, int seed = 1, float wait = 3.5f, string prefs = "{\"PP_CheatActive\":99}")
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, prefs);
+            Player player = new Player(file);
+            UnityEngine.Random.InitState(seed);
+            player.Run(string.Format(CultureInfo.InvariantCulture, Menus, world, level, wait).Split('|'));
+            return player;
+        }
+
+        private static T[] Live<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>().OrderBy(c => c.transform.position.x).ToArray();
+        private static Racer[] All(RacersEnum name) => Live<Racer>().Where(r => r.GetName() == name).ToArray();
+        private static float TrackY(TrackTypesEnum track) => GameObject.Find(track == TrackTypesEnum.sky ? "SkyTrack" : "GroundTrack").transform.position.y;
+        private static void Put(Component c, float x, float? y = null) => c.transform.position = new Vector3(x, y ?? c.transform.position.y, 0);
+        private static string Touch(float x, float y) => FormattableString.Invariant($"touch {x + 1024} {y + 768}");
+        private static string Ahead(Racer racer, float distance) => Touch(racer.transform.position.x + distance, TrackY(racer.GetTrackType()));
+        private static int[] Counters(string look) => Regex.Matches(look, @"Counter: (\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+        private static float PackSpeed(Racer racer) => (float)typeof(Racer).GetField("_PackSpeedModifier", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(racer);
+        private static bool Over(Player player)
+        {
+            player.Game.Frames(1);
+            return GameObject.Find("Button_Pause") == null;
+        }
+
+        private static bool Until(Player player, Func<bool> condition, float seconds)
+        {
+            for (int i = 0; i < seconds * 60 && !condition(); i++) player.Game.Frames(1);
+            return condition();
+        }
+
+        /// <summary>Each racer meets its track's finish line, as the 2D trigger pass reports it.</summary>
+        private static void Cross(params Racer[] racers)
+        {
+            foreach (Racer r in racers) r.SendMessage("OnTriggerStay2D", GameObject.Find(r.tag == "tagFlyer" ? "FinishLineSky(Clone)" : "FinishLineGround(Clone)").GetComponent<Collider2D>());
+        }
+
+        [Fact]
+        public void CountdownLoadsLevelOneOneAfterASecond()
+        {
+            using Player player = new Player();
+            string seen = player.Run("tap Button_Race", "tap WorldButton_stadium", "tap LevelButton", "wait 1", "tap NextButton", "wait 0.9");
+            Assert.Contains("scene sceneCountdown", seen);
+            Assert.DoesNotContain("scene sceneGame", seen);
+            Assert.Contains("scene sceneGame", player.Run("wait 0.3"));
+            string first = player.Run("wait 2", "look"), second = player.Run("wait 1", "look");
+            Assert.Contains("LevelLabel: 1-1", first);
+            Assert.Equal(new[] { 3, 3 }, Counters(first));
+            string[] Racers(string look) => look.Split('\n').Where(l => l.StartsWith("ritsuki") || l.StartsWith("twinrunner")).ToArray();
+            Assert.Equal(3, Racers(first).Length);
+            Assert.NotEqual(Racers(first), Racers(second));
+        }
+
+        [Fact]
+        public void RaceRunsThroughSprintAndBadgesToPodium()
+        {
+            using Player player = Race("stadium", 2, prefs: "{\"PP_StarRating1-1\":3}");
+            string seen = "";
+            for (int i = 0; i < 60 && !seen.Contains("FinalSprint"); i++) seen += player.Run("wait 0.5", "look");
+            for (int i = 0; i < 600 && !seen.Contains("scene scenePodium"); i++) seen += player.Run("wait 0.02", "look");
+            Assert.Contains("FinalSprint finalsprint_english", seen);
+            foreach (int rank in new[] { 1, 2, 3 }) Assert.Contains($"TextSprite finish_badge_text_{rank}_", seen);
+            Assert.Contains("scene scenePodium", seen);
+            Assert.Empty(UnityEngine.Debug.Errors);
+        }
+
+        [Fact]
+        public void HazardIsPlacedAndMetButDeniedOnARacer()
+        {
+            using Player player = Race("stadium", 2);
+            Racer twin = All(RacersEnum.twinrunner).Last(), ritsuki = All(RacersEnum.ritsuki)[0];
+            float x = twin.transform.position.x + 150;
+            string look = player.Run("tap HazardButton(Clone) 3", Ahead(twin, 150), "look");
+            Assert.Equal(new[] { 3, 2, 2 }, Counters(look));
+            Assert.Contains(Live<Hazard>(), h => h.GetHazardType() == TrackNodesEnum.knockout && Math.Abs(h.transform.position.x - x) < 5);
+            Assert.True(Until(player, twin.IsKnockout, 2));
+            x = twin.transform.position.x;
+            Assert.Contains("twinrunner_sprite_3", player.Run("wait 0.5", "look"));
+            Assert.True(twin.transform.position.x < x - 100);
+            Assert.DoesNotContain(Live<Hazard>(), h => h.GetHazardType() == TrackNodesEnum.knockout && h.transform.position.x < 1000);
+
+            look = player.Run(Ahead(ritsuki, 0), "look");
+            Assert.Contains("DeniedSymbol denied_symbol", look);
+            Assert.Equal(new[] { 3, 2, 2 }, Counters(look));
+
+            player.Run("tap HazardButton(Clone) 1", Ahead(ritsuki, 150));
+            Assert.True(Until(player, ritsuki.IsBoosted, 2));
+            x = ritsuki.transform.position.x;
+            Assert.Contains("ritsuki_sprite_1", player.Run("wait 1", "look"));
+            Assert.True(ritsuki.transform.position.x > x + 100);
+        }
+
+        [Fact]
+        public void MirrorRacerIsBoostedByAKnockout()
+        {
+            using Player player = Race("mines", 3);
+            Racer mirror = All(RacersEnum.mirrorrunner).Last();
+            Assert.DoesNotContain("DeniedSymbol", player.Run("tap HazardButton(Clone) 3", Ahead(mirror, 100), "look"));
+            Assert.True(Until(player, mirror.IsBoosted, 1));
+            Assert.Contains("scene scenePodium", player.Run("wait 40"));
+        }
+
+        [Fact]
+        public void PauseHoldsTheRaceAndBackGoesToTheLevels()
+        {
+            using Player player = Race("stadium", 2);
+            string Moving(string look) => string.Join("\n", look.Split('\n').Where(l => l.Contains("_sprite_") || l.StartsWith("Hazard(") || l.StartsWith("decor_")));
+            string paused = player.Run("tap Button_Pause", "wait 0.5", "look");
+            Assert.Contains("Button_Resume", paused);
+            Assert.Equal(Moving(paused), Moving(player.Run("wait 2", "look")));
+            string resumed = player.Run("tap Button_Resume", "wait 1", "look");
+            Assert.Contains("Button_Pause", resumed);
+            Assert.NotEqual(Moving(paused), Moving(resumed));
+            Assert.Contains("scene sceneCountdown", player.Run("tap Button_Pause", "wait 0.5", "tap Button_Replay", "wait 0.5"));
+            Assert.Contains("Button_Levels", player.Run("wait 3.5", "back", "wait 0.5", "look"));
+            Assert.Contains("scene sceneWorldMenu_stadium", player.Run("back", "wait 0.5"));
+        }
+
+        [Fact]
+        public void RaceEndsWithTheGoodGuysOrThreeRacersButWaitsForTheChampionAndTheCrashDummy()
+        {
+            void Ending(string world, int level, Func<Racer[]> first, Action<Player> then, bool over)
+            {
+                using Player player = Race(world, level);
+                Cross(first());
+                Assert.False(Over(player));
+                then(player);
+                Assert.Equal(over, Over(player));
+            }
+            Racer[] GoodGuys() => All(RacersEnum.ritsuki).Concat(All(RacersEnum.fumiki)).ToArray();
+            HazardButton Knockouts() => Live<HazardButton>().Single(b => b.GetHazardType() == TrackNodesEnum.knockout);
+            Ending("stadium", 2, () => All(RacersEnum.twinrunner).Take(2).ToArray(), p => Cross(All(RacersEnum.twinrunner)[2]), true);
+            Ending("stadium", 3, GoodGuys, p => Cross(All(RacersEnum.champion)), true);
+            Ending("mines", 1, GoodGuys, p => Knockouts().Spend(), false);
+            Ending("mines", 1, GoodGuys, p => { while (Knockouts().Spend() > 0) { } }, true);
+            Ending("mines", 1, GoodGuys, p => Cross(All(RacersEnum.crashdummy)), true);
+            Ending("mines", 1, GoodGuys, p =>
+            {
+                for (int i = 0; i < 3; i++) All(RacersEnum.crashdummy)[0].KnockOut();
+                Assert.Equal(CrashDummyStatesEnum.destroyed, GameObject.Find("World").GetComponent<World>().GetCrashDummyState());
+                Assert.Contains("woundedSkin crashdummy_destroyed_0", p.Run("wait 0.5", "look"));
+            }, true);
+        }
+
+        [Fact]
+        public void HazardGoesOnlyWhereTheTrackIsOpen()
+        {
+            using Player player = Race("city", 1, wait: 2.5f);
+            Hazard Place(float x, float y)
+            {
+                Hazard[] before = Live<Hazard>();
+                player.Run(Touch(x, y));
+                return Live<Hazard>().Except(before).FirstOrDefault();
+            }
+            player.Run("tap HazardButton(Clone) 1");
+            Racer runner = Live<Runner>().Last();
+            float Front() => runner.transform.position.x + 50 + 41;
+            float front = Front(), ground = TrackY(TrackTypesEnum.ground);
+            Hazard placed = Place(front + 200, ground);
+            Assert.InRange(placed.transform.position.x, front + 195, front + 200);
+            front = Front();
+            Assert.InRange(Place(front - 48, ground).transform.position.x, front - 3, front + 2);
+            Assert.Null(Place(Front() - 53, ground));
+            Assert.Null(Place(runner.transform.position.x, ground));
+            Assert.Null(Place(placed.transform.position.x - 60, ground));
+
+            Racer flyer = Live<Flyer>().Last();
+            float sky = TrackY(TrackTypesEnum.sky);
+            Put(flyer, flyer.transform.position.x, sky);
+            Assert.Null(Place(flyer.transform.position.x, sky + 80));
+            Put(flyer, flyer.transform.position.x, sky);
+            Assert.NotNull(Place(flyer.transform.position.x, sky + 90));
+        }
+
+        [Fact]
+        public void CloseRacersPackUnlessALonerOrHindered()
+        {
+            using Player player = Race("stadium", 2, wait: 1.5f);
+            Racer[] twins = All(RacersEnum.twinrunner);
+            float[] Pack(params float[] xs)
+            {
+                for (int i = 0; i < twins.Length; i++) Put(twins[i], xs[i]);
+                Put(All(RacersEnum.ritsuki)[0], 600);
+                player.Game.Frames(1);
+                return twins.Select(PackSpeed).ToArray();
+            }
+            Assert.Equal(new[] { -125f, 0f, 125f }, Pack(-500, -300, -100));
+            Assert.Equal(new[] { 0f, 0f, 0f }, Pack(-500, -300, 0));
+            twins[1].SendMessage("Boost");
+            Assert.Equal(new[] { 0f, 0f, 0f }, Pack(-500, -300, -100));
+        }
+
+        [Fact]
+        public void BlockerHoldsAGoodGuyAndLightRevealsTwins()
+        {
+            using (Player player = Race("city", 2))
+            {
+                Racer blocker = All(RacersEnum.blocker)[0], ritsuki = All(RacersEnum.ritsuki)[0];
+                Put(ritsuki, blocker.transform.position.x - 150);
+                ritsuki.SendMessage("Boost");
+                Assert.Contains("hand blocker_hand_sprite_0", player.Run("wait 1", "look"));
+                Assert.True(ritsuki.transform.position.x < blocker.transform.position.x - 100);
+            }
+            using (Player player = Race("city", 4))
+            {
+                GameObject light = GameObject.Find("LightingDevice_Ground(Clone)");
+                Racer twin = All(RacersEnum.twinrunner)[0];
+                Put(twin, light.transform.position.x + 400);
+                player.Run("wait 0.1");
+                Assert.False(twin.IsLighted());
+                Assert.Matches("twinrunner_sprite_[4-7]", twin.GetComponent<SpriteRenderer>().sprite.name);
+                Put(twin, light.transform.position.x);
+                Assert.True(Until(player, twin.IsLighted, 0.1f));
+                Assert.Matches("twinrunner_sprite_[0-3]", twin.GetComponent<SpriteRenderer>().sprite.name);
+            }
+        }
+    }
+}
