@@ -40,9 +40,11 @@ namespace TinyDerby.Tests
 
         public string Look() => Run("look");
 
+        /// <summary>A game that logged an error (an exception in a frame, a message nobody receives) fails its test.</summary>
         public void Dispose()
         {
             if (_ownsPrefs) File.Delete(PrefsFile);
+            Xunit.Assert.Empty(UnityEngine.Debug.Errors);
         }
     }
 }
