@@ -61,7 +61,7 @@ namespace TinyDerby.Host
             Build.Object("SkyTrack", null, -1024, 0, typeof(PlayTrackSky));
             Build.Object("BottomTrack", null, -1024, 0, typeof(PlayTrackBottom));
 
-            Build.Sound(Build.UI("HazardPanel", canvas, 0, 0, 1000, 200, typeof(HazardPanel)), "sfx_hazard_placed");
+            Build.Sound(Build.UI("HazardPanel", canvas, 0, 0, 1000, 200, typeof(HazardPanel), typeof(HorizontalLayoutGroup)), "sfx_hazard_placed");
             Build.Sound(Build.Image("DeniedSymbol", canvas, "denied_symbol").gameObject, "sfx_denied");
             Build.Image("FinalSprint", canvas, null, 0, 90);
             Build.Sound(Build.Object("FinishBadgesManager", null, 0, 0, typeof(FinishBadgesManager)), "sfx_finish_badge");

@@ -249,7 +249,7 @@ namespace UnityEngine
                 {
                     if (f.IsInitOnly && !engine) continue;
                     bool serialized = engine || f.IsPublic || f.GetCustomAttribute<SerializeField>() != null;
-                    if (!serialized || f.IsNotSerialized) continue;
+                    if (!serialized || f.GetCustomAttribute<NonSerializedAttribute>() != null) continue;
                     object value = CopyValue(f.GetValue(from), f.FieldType, map, engine);
                     if (value != Skip) f.SetValue(to, value);
                 }

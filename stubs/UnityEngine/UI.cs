@@ -93,6 +93,24 @@ namespace UnityEngine.UI
         }
     }
 
+    /// <summary>Lines up its active children from left to right, centred, as Unity's layout group does.</summary>
+    public class HorizontalLayoutGroup : Behaviour
+    {
+        public float spacing { get; set; } = 20f;
+
+        internal override void EngineTick()
+        {
+            var children = transform._children.Where(c => c.gameObject.activeSelf).ToList();
+            float Width(Transform t) => t is RectTransform r ? r.sizeDelta.x * t.localScale.x : 0f;
+            float x = -(children.Sum(Width) + spacing * Math.Max(0, children.Count - 1)) / 2f;
+            foreach (Transform child in children)
+            {
+                child.localPosition = new Vector3(x + Width(child) / 2f, child.localPosition.y, child.localPosition.z);
+                x += Width(child) + spacing;
+            }
+        }
+    }
+
     public class CanvasScaler : Behaviour
     {
         public Vector2 referenceResolution { get; set; } = new Vector2(2048, 1536);
