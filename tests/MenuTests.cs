@@ -89,6 +89,24 @@ namespace TinyDerby.Tests
         }
 
         [Fact]
+        public void TheAchievementsButtonShowsTheListWhenSignedInAndTheNotConnectedPopupOtherwise()
+        {
+            using (Player player = new Player())
+            {
+                string seen = player.Run("tap Button_Achievements", "wait 0.5", "look");
+                Assert.Contains("SocialNotConnectedPopup popup_background", seen);
+                Assert.Contains("You are not signed in.", seen);
+                Assert.DoesNotContain("SocialNotConnectedPopup", player.Run("tap OK", "wait 0.5", "look"));
+                Assert.Equal(0, Social.AchievementsShown);
+            }
+            using (Player player = new Player(signedIn: true))
+            {
+                Assert.DoesNotContain("SocialNotConnectedPopup", player.Run("tap Button_Achievements", "wait 0.5", "look"));
+                Assert.Equal(1, Social.AchievementsShown);
+            }
+        }
+
+        [Fact]
         public void BackReturnsToTheMainMenuFromTheLevelSelectionAndTheCountdown()
         {
             using Player player = new Player();

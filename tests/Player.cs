@@ -16,12 +16,13 @@ namespace TinyDerby.Tests
 
         private readonly bool _ownsPrefs;
 
-        public Player(string prefsFile = null)
+        public Player(string prefsFile = null, bool signedIn = false)
         {
             _ownsPrefs = prefsFile == null;
             PrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "tinyderby-" + Guid.NewGuid() + ".prefs");
             Billing.Store.Reset();
             Social.Reset();
+            Social.SignedIn = signedIn;
             UnityEngine.Analytics.Analytics.Events.Clear();
             UnityEngine.Debug.Errors.Clear();
             // a new run of the game starts with the static state a new process has
