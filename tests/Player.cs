@@ -23,6 +23,7 @@ namespace TinyDerby.Tests
             Billing.Store.Reset();
             Social.Reset();
             Social.SignedIn = signedIn;
+            UnityEngine.Random.InitState(0);
             UnityEngine.Analytics.Analytics.Events.Clear();
             UnityEngine.Debug.Errors.Clear();
             // a new run of the game starts with the static state a new process has
