@@ -1,5 +1,6 @@
 // The race played through the host (jobs 7 to 11), then the rules it rests on: how a race ends, the crash
-// dummy's hold-up, the open-area check for placing hazards, packing, and the special racers' rules.
+// dummy's hold-up, the open-area check for placing hazards, packing, the hazards' effects (swap, slow, ghost),
+// the idle player's slowdown, and the special racers' rules (blocker, twins, ghost, woodpecker, champion).
 using System;
 using System.Globalization;
 using System.IO;
@@ -28,12 +29,14 @@ namespace TinyDerby.Tests
 
         private static T[] Live<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>().OrderBy(c => c.transform.position.x).ToArray();
         private static Racer[] All(RacersEnum name) => Live<Racer>().Where(r => r.GetName() == name).ToArray();
-        private static float TrackY(TrackTypesEnum track) => GameObject.Find(track == TrackTypesEnum.sky ? "SkyTrack" : "GroundTrack").transform.position.y;
+        private static float TrackY(TrackTypesEnum track) => GameObject.Find(track == TrackTypesEnum.sky ? "SkyTrack" : track == TrackTypesEnum.bottom ? "BottomTrack" : "GroundTrack").transform.position.y;
         private static void Put(Component c, float x, float? y = null) => c.transform.position = new Vector3(x, y ?? c.transform.position.y, 0);
         private static string Touch(float x, float y) => FormattableString.Invariant($"touch {x + 1024} {y + 768}");
         private static string Ahead(Racer racer, float distance) => Touch(racer.transform.position.x + distance, TrackY(racer.GetTrackType()));
         private static int[] Counters(string look) => Regex.Matches(look, @"Counter: (\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
-        private static float PackSpeed(Racer racer) => (float)typeof(Racer).GetField("_PackSpeedModifier", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(racer);
+        private static float Field(Racer racer, string name) => (float)typeof(Racer).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(racer);
+        private static float PackSpeed(Racer racer) => Field(racer, "_PackSpeedModifier");
+        private static float Alpha(Racer racer) => racer.GetComponent<SpriteRenderer>().material.color.a;
         private static bool Over(Player player)
         {
             player.Game.Frames(1);
@@ -153,8 +156,15 @@ namespace TinyDerby.Tests
             Ending("mines", 1, GoodGuys, p => Cross(All(RacersEnum.crashdummy)), true);
             Ending("mines", 1, GoodGuys, p =>
             {
-                for (int i = 0; i < 3; i++) All(RacersEnum.crashdummy)[0].KnockOut();
+                Racer dummy = All(RacersEnum.crashdummy)[0];
+                foreach (string wound in new[] { "crashdummy_wounds_1_0", "crashdummy_wounds_2_0" })
+                {
+                    dummy.KnockOut();
+                    Assert.Equal(wound, dummy.transform.Find("woundedSkin").GetComponent<SpriteRenderer>().sprite.name);
+                }
+                dummy.KnockOut();
                 Assert.Equal(CrashDummyStatesEnum.destroyed, GameObject.Find("World").GetComponent<World>().GetCrashDummyState());
+                Assert.Equal(1, PlayerPrefs.GetInt("PP_CrashDummyDestructions"));
                 Assert.Contains("woundedSkin crashdummy_destroyed_0", p.Run("wait 0.5", "look"));
             }, true);
         }
@@ -230,6 +240,126 @@ namespace TinyDerby.Tests
                 Assert.True(Until(player, twin.IsLighted, 0.1f));
                 Assert.Matches("twinrunner_sprite_[0-3]", twin.GetComponent<SpriteRenderer>().sprite.name);
             }
+        }
+
+        [Fact]
+        public void SwapTradesPlacesWithTheLastRacerOfTheTrackUnlessItIsTheLast()
+        {
+            using Player player = Race("stadium", 4);
+            Racer last = Live<Racer>().First(), lead = Live<Racer>().Last();
+            Assert.True(last.IsGoodGuy());
+            float from = lead.transform.position.x, to = last.transform.position.x;
+            player.Run("tap HazardButton(Clone) 4", Ahead(lead, 150));
+            Assert.True(Until(player, () => lead.IsTeleporting() && last.IsTeleporting(), 1));
+            player.Run("wait 0.7");
+            Assert.InRange(lead.transform.position.x, to - 50, to + 50);
+            Assert.InRange(last.transform.position.x, from - 150, from + 50);
+            Assert.Equal(1, PlayerPrefs.GetInt("PP_GoodGuySwaps"));
+            Assert.Equal(100, Social.GetProgress("PLAY_GAMES_ACHIEVEMENT_ID_16"));
+
+            player.Run(Ahead(lead, 150));
+            Assert.False(Until(player, () => Live<Racer>().Any(r => r.IsTeleporting()), 1.5f));
+            Assert.DoesNotContain(Live<Hazard>(), h => h.GetHazardType() == TrackNodesEnum.swap && h.transform.position.x < 0);
+        }
+
+        [Fact]
+        public void SlowHoldsARacerBackThreeSecondsAndGhostCarriesOneThroughHazardsTen()
+        {
+            using Player player = Race("forest", 2);
+            Racer runner = All(RacersEnum.twinrunner).Last(), flyer = Live<Flyer>().Last();
+            float Lasting(Func<bool> state, float seconds)
+            {
+                Assert.True(Until(player, state, 1));
+                float start = Time.time;
+                Assert.True(Until(player, () => !state(), seconds + 0.2f));
+                return Time.time - start;
+            }
+            float x = runner.transform.position.x;
+            player.Run("tap HazardButton(Clone) 2", Ahead(runner, 150));
+            Assert.InRange(Lasting(() => runner.IsSlowed() && runner.GetComponent<SpriteRenderer>().sprite.name == "twinrunner_sprite_2", 3), 2.9f, 3.1f);
+            Assert.True(runner.transform.position.x < x - 100);
+
+            player.Run("tap HazardButton(Clone) 5", Ahead(flyer, 100), "tap HazardButton(Clone) 3", Ahead(flyer, 200));
+            Hazard knockout = Live<Hazard>().Single(h => h.GetHazardType() == TrackNodesEnum.knockout && h.transform.position.x < 1000);
+            Assert.InRange(Lasting(() =>
+            {
+                Assert.False(flyer.IsKnockout());
+                return flyer.IsGhosted() && Alpha(flyer) == Racer.K_GHOST_TRANSPARENCY;
+            }, 10), 9.9f, 10.1f);
+            Assert.True(knockout == null || knockout.transform.position.x < flyer.transform.position.x - 100);
+            player.Run("wait 0.1");
+            Assert.Equal(1, Alpha(flyer));
+        }
+
+        [Fact]
+        public void IdlePlayerSlowsTheGoodGuysFifteenSecondsAfterTheLastHazard()
+        {
+            using Player player = Race("stadium", 2, wait: 6);
+            Racer ritsuki = All(RacersEnum.ritsuki)[0];
+            bool Idle() => Field(ritsuki, "_ElasticSpeedFactor") < 1;
+            player.Run("tap HazardButton(Clone) 1", Ahead(Live<Racer>().Last(), 150));
+            Assert.False(Until(player, Idle, 14.9f));
+            Assert.True(Until(player, Idle, 0.2f));
+            Assert.Equal(0.3f, Field(ritsuki, "_ElasticSpeedFactor"));
+            player.Run(Ahead(Live<Racer>().Last(), 150));
+            Assert.False(Idle());
+        }
+
+        [Fact]
+        public void GhostRacerIsHiddenInTheDarkAndShownNearALight()
+        {
+            using Player player = Race("mines", 2);
+            Racer ghost = All(RacersEnum.ghost)[0];
+            var lights = GameObject.Find("BottomTrack").GetComponent<PlayTrack>().GetLightSources();
+            bool Near() => lights.Any(l => Math.Abs(l.transform.position.x - ghost.transform.position.x) < 250);
+            Assert.True(Until(player, () => !ghost.IsGhosted(), 5));
+            player.Run("wait 0.1");
+            Assert.True(Near());
+            Assert.Equal(1, Alpha(ghost));
+            Assert.True(Until(player, ghost.IsGhosted, 5));
+            player.Run("wait 0.1");
+            Assert.False(Near());
+            Assert.Equal(Racer.K_GHOST_TRANSPARENCY, Alpha(ghost));
+            Assert.DoesNotContain("DeniedSymbol", player.Run("tap HazardButton(Clone) 3", Ahead(ghost, 100), "look"));
+            Assert.False(Until(player, ghost.IsKnockout, 1.5f));
+        }
+
+        [Fact]
+        public void WoodpeckerKnocksOutTheFlyerJustAheadAndAWoodpeckerHitIsReported()
+        {
+            void Peck(string world, int level, int seed, RacersEnum target, int reports, double progress)
+            {
+                using Player player = Race(world, level, seed);
+                Racer woodpecker = All(RacersEnum.woodpecker)[0], ahead = All(target).Last(r => r != woodpecker);
+                float x = woodpecker.transform.position.x;
+                Put(ahead, x + 110);
+                Assert.True(Until(player, ahead.IsKnockout, 1.2f));
+                Assert.Contains("sfx_woodpecker_knocking", woodpecker.GetComponent<AudioSource>().Played);
+                Assert.True(woodpecker.transform.position.x > x + 30);
+                Assert.Equal(reports, PlayerPrefs.GetInt("PP_WoodVsWoodAttacks"));
+                Assert.Equal(progress, Social.GetProgress("PLAY_GAMES_ACHIEVEMENT_ID_18"));
+            }
+            Peck("forest", 3, 3, RacersEnum.twinflyer, 0, -1);
+            Peck("mines", 4, 2, RacersEnum.woodpecker, 1, 100);
+        }
+
+        [Fact]
+        public void ChampionOnlySpeedsUpAndIsNotHeldBackByThePack()
+        {
+            using Player player = Race("stadium", 3, wait: 1.5f);
+            Racer champion = All(RacersEnum.champion)[0];
+            Racer[] twins = All(RacersEnum.twinrunner);
+            float[] speeds = Enumerable.Range(0, 200).Select(i => { player.Game.Frames(1); return Field(champion, "_Speed"); }).ToArray();
+            Assert.Equal(speeds.OrderBy(speed => speed), speeds);
+            Assert.Equal(0.5f * 260, speeds.Last());
+
+            Put(champion, -500);
+            Put(twins[0], -300);
+            Put(twins[1], -100);
+            Put(All(RacersEnum.ritsuki)[0], 600);
+            player.Game.Frames(1);
+            Assert.Equal(0, PackSpeed(champion));
+            Assert.Equal(130, PackSpeed(twins[1]));
         }
     }
 }
