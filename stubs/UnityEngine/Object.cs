@@ -51,8 +51,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object =>
-            Engine.LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g._components).OfType<T>()
-                .Where(c => !(c is Behaviour b) || b.enabled).ToArray();
+            Engine.LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g._components).OfType<T>().ToArray();
     }
 
     public sealed class GameObject : Object
