@@ -51,7 +51,7 @@ namespace TinyDerby.Host
 
         private static void BuildMain()
         {
-            GameObject canvas = UI("Canvas", null, 0, 0, 2048, 1536, typeof(Canvas), typeof(CanvasScaler));
+            GameObject canvas = Canvas();
             GameObject managerObject = UI("MainMenuManager", canvas);
             MainMenuManager manager = managerObject.AddComponent<MainMenuManager>();
             MainMenuLocalizer localizer = managerObject.AddComponent<MainMenuLocalizer>();
@@ -101,7 +101,7 @@ namespace TinyDerby.Host
 
         private static void BuildWorlds()
         {
-            GameObject canvas = UI("Canvas", null, 0, 0, 2048, 1536, typeof(Canvas), typeof(CanvasScaler));
+            GameObject canvas = Canvas();
             GameObject selector = UI("WorldSelector", canvas, 0, 0, 2048, 1536, typeof(WorldSelector));
             foreach (WorldsEnum world in Worlds)
             {
@@ -115,7 +115,7 @@ namespace TinyDerby.Host
 
         private static void BuildLevelSelection(WorldsEnum world)
         {
-            GameObject canvas = UI("Canvas", null, 0, 0, 2048, 1536, typeof(Canvas), typeof(CanvasScaler));
+            GameObject canvas = Canvas();
             GameObject back = Clickable("BackButton", canvas, "button_back", -900, 650);
             Button(back, back.AddComponent<BackButton>(), "OnTap");
 

@@ -12,7 +12,7 @@ namespace TinyDerby.Host
 
         private static void BuildOptions()
         {
-            GameObject canvas = UI("Canvas", null, 0, 0, 2048, 1536, typeof(Canvas), typeof(CanvasScaler));
+            GameObject canvas = Canvas();
             OptionsLocalizer localizer = Object("OptionsLocalizer").AddComponent<OptionsLocalizer>();
 
             void Label(string field, GameObject parent, float x = 0, float y = 0) => Set(localizer, field, Text(field, parent, "", x, y));

@@ -19,10 +19,7 @@ namespace TinyDerby.Host
 
         static void BuildPodium()
         {
-            GameObject camera = Build.Object("Main Camera", null, 0, 0, typeof(Camera));
-            camera.tag = "MainCamera";
-            camera.transform.position = new Vector3(0, 0, -10);
-            GameObject canvas = Build.UI("Canvas", null, 0, 0, 2048, 1536, typeof(Canvas), typeof(CanvasScaler));
+            GameObject canvas = Build.CameraAndCanvas();
 
             GameObject world = Build.Object("World");
             WorldPodium worldPodium = world.AddComponent<WorldPodium>();

@@ -37,10 +37,7 @@ namespace TinyDerby.Host
 
         static void BuildGame()
         {
-            GameObject camera = Build.Object("Main Camera", null, 0, 0, typeof(Camera));
-            camera.tag = "MainCamera";
-            camera.transform.localPosition = new Vector3(0, 0, -10);
-            GameObject canvas = Build.UI("Canvas", null, 0, 0, 2048, 1536, typeof(Canvas), typeof(CanvasScaler));
+            GameObject canvas = Build.CameraAndCanvas();
 
             GameObject worldObject = Build.Object("World", null, -900, 0);
             World world = worldObject.AddComponent<World>();

@@ -42,7 +42,7 @@ namespace TinyDerby.Host
 
         private static void BuildTutorialsMenu()
         {
-            GameObject canvas = Build.UI("Canvas", null, 0, 0, 2048, 1536, typeof(Canvas), typeof(CanvasScaler));
+            GameObject canvas = Build.Canvas();
             TutorialsMenuManager manager = Build.Object("TutorialsMenuManager").AddComponent<TutorialsMenuManager>();
             manager.MenuTitle = Build.Text("MenuTitle", canvas, "", 0, 650);
             for (int i = 0; i < TutorialScenes.Length; i++)
@@ -58,7 +58,7 @@ namespace TinyDerby.Host
 
         private static void BuildTutorial(TutorialsEnum tutorial, bool secondPage)
         {
-            GameObject canvas = Build.UI("TutorialCanvas", null, 0, 0, 2048, 1536, typeof(Canvas), typeof(CanvasScaler));
+            GameObject canvas = Build.Canvas("TutorialCanvas");
             TutorialsLocalizer localizer = Build.Object("TutorialsLocalizer").AddComponent<TutorialsLocalizer>();
             localizer.TutorialName = tutorial;
             localizer.IsStep2 = secondPage;
