@@ -31,7 +31,6 @@ namespace UnityEngine
             }
             set { _material = value; _materialOwner = this; }
         }
-        public Material sharedMaterial { get => material; set => material = value; }
         protected virtual Vector3 LocalSize => Vector3.zero;
         public Bounds bounds
         {
@@ -50,7 +49,6 @@ namespace UnityEngine
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
         public bool flipX { get; set; }
-        public bool flipY { get; set; }
         protected override Vector3 LocalSize => sprite == null ? Vector3.zero : sprite.bounds.size;
     }
 
@@ -60,7 +58,6 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 768f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
-        public Color backgroundColor { get; set; }
         public float aspect => (float)Screen.width / Screen.height;
         public static Camera main => GameObject.FindGameObjectsWithTag("MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
 
@@ -69,23 +66,16 @@ namespace UnityEngine
             Vector3 c = transform.position;
             return new Vector3((p.x - c.x) / (2f * orthographicSize * aspect) + 0.5f, (p.y - c.y) / (2f * orthographicSize) + 0.5f, p.z - c.z);
         }
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            Vector3 v = WorldToViewportPoint(p);
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-        }
         public Vector3 ViewportToWorldPoint(Vector3 v)
         {
             Vector3 c = transform.position;
             return new Vector3(c.x + (v.x - 0.5f) * 2f * orthographicSize * aspect, c.y + (v.y - 0.5f) * 2f * orthographicSize, c.z + v.z);
         }
         public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z));
-        public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
     }
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger { get; set; } = true;
         public Vector2 offset { get; set; }
         protected virtual Vector2 LocalSize => Vector2.zero;
         public Bounds bounds
@@ -97,7 +87,6 @@ namespace UnityEngine
                 return new Bounds(center, new Vector3(Math.Abs(LocalSize.x * scale.x), Math.Abs(LocalSize.y * scale.y), 0));
             }
         }
-        public bool OverlapPoint(Vector2 point) { Bounds b = bounds; return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y; }
     }
 
     public class BoxCollider2D : Collider2D
@@ -105,8 +94,6 @@ namespace UnityEngine
         public Vector2 size { get; set; } = Vector2.one;
         protected override Vector2 LocalSize => size;
     }
-
-    public class Rigidbody2D : Component { }
 
     public static class Physics2D
     {
@@ -177,8 +164,6 @@ namespace UnityEngine
         }
     }
 
-    public enum AnimatorCullingMode { AlwaysAnimate }
-
     /// <summary>Plays the placeholder clip the host bound to a trigger: after the clip's event times it sends
     /// the event's message to the object, as Unity's animation events do.</summary>
     public class Animator : Behaviour
@@ -187,7 +172,6 @@ namespace UnityEngine
         private string _playing;
         private float _started;
         private int _nextEvent;
-        public float speed { get; set; } = 1f;
         public readonly List<string> Triggers = new List<string>();
         /// <summary>The host's default state: the clip played each time the object becomes active, as Unity's Animator does.</summary>
         public string defaultState { get; set; }
@@ -207,9 +191,6 @@ namespace UnityEngine
             _started = Time.time;
             _nextEvent = 0;
         }
-        public void ResetTrigger(string name) { }
-        public void Play(string stateName) => SetTrigger(stateName);
-        public bool IsPlaying(string name) => _playing == name;
 
         internal override void EngineTick()
         {
@@ -217,7 +198,7 @@ namespace UnityEngine
             _lastTick = Time.frameCount;
             if (_playing == null) return;
             var clip = _clips[_playing];
-            float elapsed = (Time.time - _started) * speed;
+            float elapsed = Time.time - _started;
             while (_playing != null && _nextEvent < clip.events.Length && elapsed >= clip.events[_nextEvent].at - 1e-6f)
             {
                 string playing = _playing;

@@ -185,17 +185,16 @@ namespace UnityEngine
                 case WaitForSeconds w: return Time.time < w._until - 1e-6f;
                 case Coroutine inner: return !inner._done;
                 case AsyncOperation op: return !op.isDone;
-                case CustomYieldInstruction custom: return custom.keepWaiting;
                 default: return false;
             }
         }
 
-        private static void RunCoroutines(bool endOfFrame)
+        private static void RunCoroutines()
         {
             foreach (Coroutine c in _coroutines.ToList())
             {
                 if (c._done || !c._owner || !c._owner.gameObject.activeInHierarchy) { c._done = true; continue; }
-                if ((c._waiting is WaitForEndOfFrame) != endOfFrame || IsWaiting(c)) continue;
+                if (IsWaiting(c)) continue;
                 Step(c);
             }
             _coroutines.RemoveAll(c => c._done);
@@ -203,10 +202,6 @@ namespace UnityEngine
 
         internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat) =>
             _invokes.Add((target, method, Time.time + time, repeat));
-        internal static void CancelInvoke(MonoBehaviour target, string method) =>
-            _invokes.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour target, string method) =>
-            _invokes.Any(i => i.target == (object)target && i.method == method);
 
         private static void RunInvokes()
         {
@@ -317,7 +312,7 @@ namespace UnityEngine
                 Messages.Call(m, "Start");
             });
             ForEachBehaviour(objects, m => { if (m._started) Messages.Call(m, "Update"); });
-            RunCoroutines(false);
+            RunCoroutines();
             RunInvokes();
             Messages.Guard(() => FrameTick?.Invoke());
             foreach (GameObject g in LiveObjects().Where(g => g.activeInHierarchy))
@@ -325,7 +320,6 @@ namespace UnityEngine
                     if (!c._destroyed && (!(c is Behaviour b) || b.enabled)) Messages.Guard(c.EngineTick);
             Physics2D.RunTriggers(LiveObjects().Where(g => g.activeInHierarchy).OrderBy(g => g._order).ToList());
             ForEachBehaviour(objects, m => { if (m._started) Messages.Call(m, "LateUpdate"); });
-            RunCoroutines(true);
             EndOfFrame();
             Input.EndFrame();
             Time.Advance();

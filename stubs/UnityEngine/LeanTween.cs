@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum LeanTweenType { notUsed, linear, easeOutQuad, easeInQuad, easeInOutQuad, easeOutExpo, easeOutElastic, easeOutBack, easeInBack }
+public enum LeanTweenType { linear, easeOutExpo, easeOutElastic }
 
 public class LTDescr
 {
@@ -21,20 +21,14 @@ public class LTDescr
     public LTDescr setOnComplete(Action<object> onComplete) { _onCompleteObject = onComplete; return this; }
     public LTDescr setOnComplete(Action<object> onComplete, object onCompleteParam) { _onCompleteObject = onComplete; _onCompleteParam = onCompleteParam; return this; }
     public LTDescr setOnCompleteParam(object onCompleteParam) { _onCompleteParam = onCompleteParam; return this; }
-    public LTDescr setDelay(float delay) { _elapsed = -delay; return this; }
 
     internal float Eased(float t)
     {
         switch (_ease)
         {
-            case LeanTweenType.easeOutQuad: return 1 - (1 - t) * (1 - t);
-            case LeanTweenType.easeInQuad: return t * t;
-            case LeanTweenType.easeInOutQuad: return t < 0.5f ? 2 * t * t : 1 - 2 * (1 - t) * (1 - t);
             case LeanTweenType.easeOutExpo: return t >= 1 ? 1 : 1 - (float)Math.Pow(2, -10 * t);
             case LeanTweenType.easeOutElastic:
                 return t <= 0 ? 0 : t >= 1 ? 1 : (float)(Math.Pow(2, -10 * t) * Math.Sin((t * 10 - 0.75) * (2 * Math.PI / 3)) + 1);
-            case LeanTweenType.easeOutBack: { const float c = 1.70158f; float u = t - 1; return 1 + (c + 1) * u * u * u + c * u * u; }
-            case LeanTweenType.easeInBack: { const float c = 1.70158f; return (c + 1) * t * t * t - c * t * t; }
             default: return t;
         }
     }
@@ -60,7 +54,6 @@ public static class LeanTween
         {
             if (!d._target) { _tweens.Remove(d); continue; }
             d._elapsed += Time.deltaTime;
-            if (d._elapsed < 0) continue;
             float t = d._time <= 0 ? 1 : Math.Min(1f, d._elapsed / d._time);
             d._apply(d.Eased(t));
             if (t < 1) continue;

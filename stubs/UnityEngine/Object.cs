@@ -11,14 +11,12 @@ using UnityEngine.SceneManagement;
 namespace UnityEngine
 {
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-    public enum HideFlags { None }
 
     public class Object
     {
         internal bool _destroyed;
         private string _name = "";
         public virtual string name { get => _name; set => _name = value; }
-        public HideFlags hideFlags { get; set; }
 
         private static bool IsNull(Object o) => ReferenceEquals(o, null) || o._destroyed;
         public static bool operator ==(Object a, Object b)
@@ -34,19 +32,9 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) => Copier.Instantiate(original, null);
         public static T Instantiate<T>(T original) where T : Object => (T)Copier.Instantiate(original, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Copier.Instantiate(original, parent);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T copy = (T)Copier.Instantiate(original, null);
-            Transform t = copy is GameObject g ? g.transform : ((Component)(Object)copy).transform;
-            t.position = position;
-            t.rotation = rotation;
-            return copy;
-        }
 
         /// <summary>Like Unity, the object goes at the end of the frame (or after t seconds).</summary>
         public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target) => Engine.DontDestroyOnLoad(target);
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
@@ -116,27 +104,10 @@ namespace UnityEngine
         public Component GetComponent(Type type) => _components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c._destroyed);
         public Component GetComponent(string type) => _components.FirstOrDefault(c => c.GetType().Name == type && !c._destroyed);
         public T[] GetComponents<T>() => _components.Where(c => !c._destroyed).OfType<T>().ToArray();
-        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            var result = new List<T>();
-            Collect(this, includeInactive, result);
-            return result.ToArray();
-        }
-        private static void Collect<T>(GameObject g, bool includeInactive, List<T> result)
-        {
-            if (!includeInactive && !g.activeInHierarchy) return;
-            result.AddRange(g.GetComponents<T>());
-            foreach (Transform child in g.transform._children) Collect(child.gameObject, includeInactive, result);
-        }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
             => Messages.Send(this, methodName, value, true, options);
         public void SendMessage(string methodName, SendMessageOptions options) => Messages.Send(this, methodName, null, false, options);
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (Transform t in transform.SelfAndDescendants().ToList()) Messages.Send(t.gameObject, methodName, value, true, options);
-        }
 
         /// <summary>The first active object of that name in the loaded scenes, as Unity's GameObject.Find.</summary>
         public static GameObject Find(string name)
@@ -153,8 +124,6 @@ namespace UnityEngine
             }
             return Engine.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             Engine.LiveObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
     }
@@ -170,8 +139,6 @@ namespace UnityEngine
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => _gameObject.GetComponent(type);
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
             => Messages.Send(_gameObject, methodName, value, true, options);
         public void SendMessage(string methodName, SendMessageOptions options) => Messages.Send(_gameObject, methodName, null, false, options);
@@ -194,7 +161,6 @@ namespace UnityEngine
                     Messages.Call(m, value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
 
     public class Coroutine
@@ -207,14 +173,12 @@ namespace UnityEngine
     }
 
     public class YieldInstruction { }
-    public class CustomYieldInstruction : YieldInstruction { public virtual bool keepWaiting => false; }
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal readonly float _seconds;
         internal float _until = -1;
         public WaitForSeconds(float seconds) { _seconds = seconds; }
     }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public class MonoBehaviour : Behaviour
     {
@@ -227,18 +191,9 @@ namespace UnityEngine
             object[] args = m.GetParameters().Length == 1 ? new[] { value } : new object[0];
             return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, args), methodName);
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine._done = true; }
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c._routine == routine);
-        public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c._name == methodName);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
 
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Engine.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
-        public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     /// <summary>Finds and calls the game's message methods by name (private ones included), as Unity does.</summary>
@@ -309,11 +264,8 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute
     {

@@ -14,14 +14,12 @@ namespace UnityEngine
         public static float deltaTime => FrameTime;
         public static float unscaledDeltaTime => FrameTime;
         public static float time => _frame * FrameTime;
-        public static float timeSinceLevelLoad => time;
-        public static float unscaledTime => time;
         public static int frameCount => _frame;
         internal static void Reset() { _frame = 0; }
         internal static void Advance() { _frame++; }
     }
 
-    public enum KeyCode { None = 0, Escape = 27, Space = 32 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public static class Input
     {
@@ -29,7 +27,6 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> _keysDown = new HashSet<KeyCode>();
         public static Vector3 mousePosition { get; private set; }
         public static bool GetMouseButtonDown(int button) => button == 0 && _mouseDown;
-        public static bool GetMouseButton(int button) => button == 0 && _mouseDown;
         public static bool GetKeyDown(KeyCode key) => _keysDown.Contains(key);
 
         /// <summary>The host's touch at pixel x, y (origin bottom-left) for the next frame.</summary>
@@ -40,7 +37,7 @@ namespace UnityEngine
         internal static void Reset() { EndFrame(); mousePosition = Vector3.zero; }
     }
 
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+    public static class SleepTimeout { public const int NeverSleep = -1; }
 
     public static class Screen
     {
@@ -58,9 +55,7 @@ namespace UnityEngine
         /// <summary>The system's language; the host sets it (English unless told otherwise).</summary>
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isEditor => false;
         public static void Quit() { Engine.QuitRequested = true; }
-        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
     }
 
     public static class PlayerPrefs
@@ -79,16 +74,8 @@ namespace UnityEngine
 
         private static void Set(string key, object value) => _values[key] = JsonSerializer.SerializeToElement(value);
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
-        public static void SetString(string key, string value) => Set(key, value);
         public static int GetInt(string key, int defaultValue = 0) =>
             _values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? (int)e.GetDouble() : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            _values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? (float)e.GetDouble() : defaultValue;
-        public static string GetString(string key, string defaultValue = "") =>
-            _values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
-        public static bool HasKey(string key) => _values.ContainsKey(key);
-        public static void DeleteKey(string key) => _values.Remove(key);
         public static void DeleteAll() => _values.Clear();
         public static void Save()
         {
@@ -124,8 +111,5 @@ namespace UnityEngine
         public static Color color { get; set; }
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 }

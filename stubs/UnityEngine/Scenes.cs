@@ -27,9 +27,6 @@ namespace UnityEngine.SceneManagement
         public string name => _data?.Name;
         public bool isLoaded => _data != null && _data.IsLoaded;
         public int handle => _data?.Handle ?? 0;
-        public bool IsValid() => _data != null;
-        public GameObject[] GetRootGameObjects() => _data == null ? new GameObject[0] :
-            _data.Objects.Where(g => g.transform.parent == null && !g._destroyed).ToArray();
         public static bool operator ==(Scene a, Scene b) => a._data == b._data;
         public static bool operator !=(Scene a, Scene b) => a._data != b._data;
         public override bool Equals(object other) => other is Scene s && s == this;
@@ -42,7 +39,6 @@ namespace UnityEngine.SceneManagement
         internal static void Reset() { sceneLoaded = null; }
         internal static void RaiseSceneLoaded(Scene scene, LoadSceneMode mode) => sceneLoaded?.Invoke(scene, mode);
 
-        public static int sceneCount => Engine.LoadedSceneNames.Count();
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => Engine.QueueLoad(sceneName, mode, null);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)

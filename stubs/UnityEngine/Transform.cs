@@ -30,8 +30,6 @@ namespace UnityEngine
         public Transform root => _parent == null ? this : _parent.root;
         public int childCount => _children.Count;
         public Transform GetChild(int index) => _children[index];
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
-        public void SetAsLastSibling() { if (_parent != null) { _parent._children.Remove(this); _parent._children.Add(this); } }
         public IEnumerator GetEnumerator() => _children.ToList().GetEnumerator();
 
         public void SetParent(Transform newParent) => SetParent(newParent, true);
@@ -111,9 +109,6 @@ namespace UnityEngine
             set => localRotation = Quaternion.Euler(value.eulerAngles.x, value.eulerAngles.y, value.eulerAngles.z - (_parent == null ? 0 : _parent.WorldAngle));
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-        public Vector3 right => Rotate(new Vector3(1, 0, 0), WorldAngle);
-        public Vector3 up => Rotate(new Vector3(0, 1, 0), WorldAngle);
 
         public void Translate(Vector3 translation, Space relativeTo = Space.Self)
         {
@@ -123,12 +118,6 @@ namespace UnityEngine
         public void Rotate(float xAngle, float yAngle, float zAngle) =>
             localRotation = Quaternion.Euler(localRotation.eulerAngles + new Vector3(xAngle, yAngle, zAngle));
         public void Rotate(Vector3 eulers) => Rotate(eulers.x, eulers.y, eulers.z);
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            float degrees = axis.z >= 0 ? angle : -angle;
-            position = point + Rotate(position - point, degrees);
-            Rotate(0, 0, degrees);
-        }
     }
 
     /// <summary>A UI object's transform: its anchored position is its place in the parent, its size a rect around it.</summary>

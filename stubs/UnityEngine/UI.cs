@@ -9,7 +9,6 @@ using System.Reflection;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     [Serializable]
     public class PersistentCall
@@ -23,17 +22,12 @@ namespace UnityEngine.Events
     public class UnityEvent
     {
         private readonly List<PersistentCall> _persistentCalls = new List<PersistentCall>();
-        private readonly List<UnityAction> _listeners = new List<UnityAction>();
 
         /// <summary>What the inspector wires: a method of the target (a component or object), with an optional object argument.</summary>
         public void AddPersistentListener(Object target, string methodName) =>
             _persistentCalls.Add(new PersistentCall { Target = target, MethodName = methodName });
         public void AddPersistentListener(Object target, string methodName, Object argument) =>
             _persistentCalls.Add(new PersistentCall { Target = target, MethodName = methodName, ObjectArgument = argument, HasArgument = true });
-        public void AddListener(UnityAction call) => _listeners.Add(call);
-        public void RemoveListener(UnityAction call) => _listeners.Remove(call);
-        public void RemoveAllListeners() => _listeners.Clear();
-        public int GetPersistentEventCount() => _persistentCalls.Count;
 
         public void Invoke()
         {
@@ -44,7 +38,6 @@ namespace UnityEngine.Events
                     ?? throw new MissingMethodException(call.Target.GetType().Name, call.MethodName);
                 Messages.Invoke(m, call.Target, call.HasArgument ? new object[] { call.ObjectArgument } : new object[0]);
             }
-            foreach (UnityAction listener in _listeners.ToList()) listener();
         }
     }
 }
@@ -59,35 +52,26 @@ namespace UnityEngine.UI
         public RectTransform rectTransform => transform as RectTransform;
     }
 
-    public class MaskableGraphic : Graphic { }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text { get; set; } = "";
         public int fontSize { get; set; } = 14;
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite { get; set; }
-        public float fillAmount { get; set; } = 1f;
-        public bool preserveAspect { get; set; }
     }
 
-    public class Selectable : Behaviour
-    {
-        public bool interactable { get; set; } = true;
-    }
-
-    public class Button : Selectable
+    public class Button : Behaviour
     {
         public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
 
-        /// <summary>A tap on the button: nothing when it is disabled, inactive or not interactable.</summary>
+        /// <summary>A tap on the button: nothing when it is disabled or inactive.</summary>
         public bool Tap()
         {
-            if (!enabled || !interactable || !gameObject.activeInHierarchy) return false;
+            if (!enabled || !gameObject.activeInHierarchy) return false;
             onClick.Invoke();
             return true;
         }
@@ -120,11 +104,8 @@ namespace UnityEngine.UI
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
         public float scaleFactor { get; set; } = 1f;
     }
 }
