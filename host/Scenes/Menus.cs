@@ -62,9 +62,8 @@ namespace TinyDerby.Host
             {
                 GameObject page = UI("Page_" + world, scroller.gameObject, 0, 0, 2048, 1536);
                 localizer.EpisodeTitles[(int)world] = Image("EpisodeTitle", page, null, 0, 400).gameObject;
-                GameObject playObject = Clickable("PlayButton", page, "playbutton_play", 0, -100);
-                PlayButton play = playObject.AddComponent<PlayButton>();
-                Button(playObject, play, "OnTap");
+                PlayButton play = ScriptButton<PlayButton>("PlayButton", page, "playbutton_play", "OnTap", 0, -100);
+                GameObject playObject = play.gameObject;
                 play.World = world;
                 play.PlayButtonSprite_Play = Sprite("playbutton_play");
                 play.PlayButtonSprite_Locked = Sprite("playbutton_locked");
@@ -105,19 +104,16 @@ namespace TinyDerby.Host
             GameObject selector = UI("WorldSelector", canvas, 0, 0, 2048, 1536, typeof(WorldSelector));
             foreach (WorldsEnum world in Worlds)
             {
-                GameObject button = Clickable("WorldButton_" + world, selector, "worldbutton_" + world, -750 + 500 * (int)world, 0);
-                WorldButton script = button.AddComponent<WorldButton>();
-                script._WorldName = world;
-                Button(button, script, "OnTap");
-                Text("StarCount", button, "", 0, -150);
+                WorldButton button = ScriptButton<WorldButton>("WorldButton_" + world, selector, "worldbutton_" + world, "OnTap", -750 + 500 * (int)world, 0);
+                button._WorldName = world;
+                Text("StarCount", button.gameObject, "", 0, -150);
             }
         }
 
         private static void BuildLevelSelection(WorldsEnum world)
         {
             GameObject canvas = Canvas();
-            GameObject back = Clickable("BackButton", canvas, "button_back", -900, 650);
-            Button(back, back.AddComponent<BackButton>(), "OnTap");
+            ScriptButton<BackButton>("BackButton", canvas, "button_back", "OnTap", -900, 650);
 
             GameObject selectorObject = UI("LevelSelector", canvas, 0, 0, 1600, 1000);
             LevelSelector selector = selectorObject.AddComponent<LevelSelector>();
@@ -126,8 +122,7 @@ namespace TinyDerby.Host
             int count = GameDataScript.GameLevels.Count(level => level.GetWorld() == world);
             for (int i = 0; i < count; i++)
             {
-                GameObject button = Clickable("LevelButton", selectorObject, null, -600 + 300 * (i % 5), 300 - 300 * (i / 5));
-                Button(button, button.AddComponent<LevelButton>(), "OnTap");
+                GameObject button = ScriptButton<LevelButton>("LevelButton", selectorObject, null, "OnTap", -600 + 300 * (i % 5), 300 - 300 * (i / 5)).gameObject;
                 Text("Number", button);
                 GameObject stars = UI("StarCounter", button, 0, -100, 200, 40, typeof(LevelButtonStarCounter));
                 for (int potential = 1; potential <= 9; potential++)

@@ -18,10 +18,8 @@ namespace TinyDerby.Host
             void Label(string field, GameObject parent, float x = 0, float y = 0) => Set(localizer, field, Text(field, parent, "", x, y));
             T OptionButton<T>(string name, string sprite, string label, float x, float y) where T : MonoBehaviour
             {
-                GameObject button = Clickable(name, canvas, sprite, x, y);
-                T script = button.AddComponent<T>();
-                Button(button, script, "OnTap");
-                if (label != null) Label(label, button);
+                T script = ScriptButton<T>(name, canvas, sprite, "OnTap", x, y);
+                if (label != null) Label(label, script.gameObject);
                 return script;
             }
             GameObject Hidden(string name, string sprite)

@@ -30,16 +30,6 @@ namespace TinyDerby.Host
             Engine.RegisterScene("sceneTutorial_HowToPlay2", () => BuildTutorial(TutorialsEnum.Tutorial_HowToPlay, true));
         }
 
-        /// <summary>A button object with its click sound and its script, whose method the button calls.</summary>
-        private static T ScriptButton<T>(string name, GameObject parent, string sprite, string method, float x, float y) where T : MonoBehaviour
-        {
-            GameObject button = Build.Image(name, parent, sprite, x, y).gameObject;
-            Build.Sound(button, "button_click");
-            T script = button.AddComponent<T>();
-            Build.Button(button, script, method);
-            return script;
-        }
-
         private static void BuildTutorialsMenu()
         {
             GameObject canvas = Build.Canvas();
@@ -47,13 +37,13 @@ namespace TinyDerby.Host
             manager.MenuTitle = Build.Text("MenuTitle", canvas, "", 0, 650);
             for (int i = 0; i < TutorialScenes.Length; i++)
             {
-                TutorialsMenuButton button = ScriptButton<TutorialsMenuButton>("Button_" + TutorialScenes[i], canvas, "tutorialbutton_disabled",
+                TutorialsMenuButton button = Build.ScriptButton<TutorialsMenuButton>("Button_" + TutorialScenes[i], canvas, "tutorialbutton_disabled",
                     "OnTutorialButton", -800 + 400 * (i % 5), 350 - 300 * (i / 5));
                 button.TutorialEnum = TutorialScenes[i];
                 button.ButtonSprites = Build.Sprites("tutorialbutton_enabled", "tutorialbutton_pressed", "tutorialbutton_disabled");
                 Build.Text("Label", button.gameObject);
             }
-            ScriptButton<BackButton>("BackButton", canvas, "button_back", "OnTap", -900, 650);
+            Build.ScriptButton<BackButton>("BackButton", canvas, "button_back", "OnTap", -900, 650);
         }
 
         private static void BuildTutorial(TutorialsEnum tutorial, bool secondPage)
@@ -71,7 +61,7 @@ namespace TinyDerby.Host
                 Build.Set(localizer, texts[i], Build.Text("Text_" + texts[i].TrimEnd('1'), canvas, "", 0, 400 - 250 * i));
             }
 
-            ScriptButton<NextButton>("NextButton", canvas, "tutorial_nextbutton", "OnTap", 850, -600);
+            Build.ScriptButton<NextButton>("NextButton", canvas, "tutorial_nextbutton", "OnTap", 850, -600);
             TutorialJingle jingle = Build.Object("TutorialJingle", null, 0, 0, typeof(AudioSource)).AddComponent<TutorialJingle>();
             jingle.Jingle = Build.Clip("jingle_tutorial");
             jingle.StartingDelay = 0.5f;
