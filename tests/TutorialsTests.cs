@@ -56,6 +56,11 @@ namespace TinyDerby.Tests
             Assert.Contains("MenuTitle: TUTORIALS", opened);
             Assert.Contains("Text_BadGuys: Slow down the others", opened);
             Assert.False(MusicPlaying);
+
+            string closed = player.Run("tap NextButton", "wait 0.2", "look");
+            Assert.DoesNotContain("sceneTutorial_", closed);
+            Assert.Contains("MenuTitle: TUTORIALS", closed);
+            Assert.True(MusicPlaying);
         }
 
         [Fact]
@@ -112,6 +117,11 @@ namespace TinyDerby.Tests
             Assert.Contains("scene sceneTutorial_HowToPlay2", player.Look());
             Assert.DoesNotContain("Text_GoodGuy", player.Look());
             Assert.Contains("Button_Resume", player.Look());
+
+            string closed = player.Run("tap NextButton", "wait 0.2", "look");
+            Assert.DoesNotContain("sceneTutorial_", closed);
+            Assert.Contains("scene sceneGame", closed);
+            Assert.Contains("scene scenePodium", player.Run("tap Button_Resume", "wait 35"));
         }
 
         [Fact]

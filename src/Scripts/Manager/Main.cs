@@ -216,6 +216,19 @@ public class Main : MonoBehaviour {
         SceneManager.LoadScene("sceneCountdown");   // tutorial done, start playing
     }
 
+    // Next in a tutorial: over the tutorials menu or the paused race it closes, before a level it starts the level
+    public void OnTutorialNextButton() {
+        if (SceneManager.GetSceneByName("sceneTutorials").isLoaded || SceneManager.GetSceneByName("sceneGame").isLoaded) {
+            SceneManager.UnloadSceneAsync(SceneManager.GetActiveScene().name);
+            if (SceneManager.GetSceneByName("sceneTutorials").isLoaded) {
+                GameObject.Find("MusicPlayer").GetComponent<AudioSource>().Play();
+            }
+        }
+        else {
+            OnTutorialNext();
+        }
+    }
+
     //
     //--- Scene Setup
     //

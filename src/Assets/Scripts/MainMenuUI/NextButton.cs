@@ -3,6 +3,6 @@ using UnityEngine;
 public class NextButton:MonoBehaviour {
 
     public void OnTap() {
-        GameObject.Find("Scripts").GetComponent<Main>().SendMessage("OnTutorialNext");
+        GameObject.Find("Scripts").GetComponent<Main>().SendMessage("OnTutorialNextButton");
     }
 }
