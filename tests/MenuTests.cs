@@ -63,12 +63,19 @@ namespace TinyDerby.Tests
         }
 
         [Fact]
-        public void TheWorldMapShowsEachWorldsStarsAndOpensItsLevels()
+        public void TheWorldMapShowsEachWorldsStarsAndOpensTheLevelsOfAnAvailableWorld()
         {
             using Player player = new Player();
             string map = player.Run("tap Button_Race", "wait 0.5", "look");
             Assert.Contains("scene sceneWorlds", map);
             Assert.Equal(4, System.Text.RegularExpressions.Regex.Matches(map, @"StarCount: 0/\d+").Count);
+            foreach (string world in new[] { "city", "forest", "mines" })
+            {
+                Assert.DoesNotContain("sceneWorldMenu", player.Run("tap WorldButton_" + world, "wait 0.5"));
+            }
+            Assert.Contains("scene sceneWorldMenu_stadium", player.Run("tap WorldButton_stadium", "wait 0.5"));
+
+            player.Run("back", "wait 0.5", "tap Button_Options", "wait 1", "tap UnlockButton", "wait 3", "tap BackButton", "wait 1", "tap Button_Race", "wait 0.5");
             Assert.Contains("scene sceneWorldMenu_forest", player.Run("tap WorldButton_forest", "wait 0.5", "look"));
         }
 

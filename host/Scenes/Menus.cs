@@ -106,6 +106,7 @@ namespace TinyDerby.Host
             {
                 WorldButton button = ScriptButton<WorldButton>("WorldButton_" + world, selector, "worldbutton_" + world, "OnTap", -750 + 500 * (int)world, 0);
                 button._WorldName = world;
+                button._Locked = GameDataScript.GetEpisodeAvailability(world) != EpisodeAvailabilityEnum.unlocked;
                 Text("StarCount", button.gameObject, "", 0, -150);
             }
         }
