@@ -64,6 +64,9 @@ namespace TinyDerby.Tests
             AssertShows(player.Look(), Labels("english", !music, music));
             Assert.True(Source(silenced).mute);
             Assert.False(Source(untouched).mute);
+            Assert.Contains("scene sceneGame", player.Run("back", "wait 1", "tap PlayButton", "wait 1", "tap LevelButton", "wait 1", "tap NextButton", "wait 3"));
+            Assert.Equal(music, Source("World").mute);
+            Assert.All(Object.FindObjectsOfType<Racer>(), racer => Assert.Equal(!music, racer.GetComponent<AudioSource>().mute));
 
             using Player again = OpenOptions(player.PrefsFile);
             AssertShows(again.Look(), Labels("english", !music, music));

@@ -76,21 +76,10 @@ public class SoundManager:MonoBehaviour {
         PlayerPrefs.Save();
     }
 
-    // music: the music player's source; sound: every other source of the loaded scenes
+    // music: the looping sources (the menu's music player, the race theme); sound: every other source of the loaded scenes
     private void ApplyStates() {
-        AudioSource musicSource = null;
-        GameObject musicPlayer = GameObject.Find("MusicPlayer");
-        if (musicPlayer != null) {
-            musicSource = musicPlayer.GetComponent<AudioSource>();
-        }
-        if (musicSource != null) {
-            musicSource.mute = !_musicEnabled;
-        }
-
         foreach (AudioSource source in FindObjectsOfType<AudioSource>()) {
-            if (source != musicSource) {
-                source.mute = !_soundEnabled;
-            }
+            source.mute = source.loop ? !_musicEnabled : !_soundEnabled;
         }
     }
 }
