@@ -8,23 +8,15 @@ namespace TinyDerby.Tests
         [Fact]
         public void TheGameStartsOnTheMainMenuInTheSystemLanguageAndBackQuits()
         {
-            Application.systemLanguage = SystemLanguage.French;
-            try
-            {
-                using Player player = new Player();
-                string seen = player.Look();
-                Assert.Contains("scene sceneMain", seen);
-                Assert.Contains("PlayWord playword_french", seen);
-                Assert.Contains("CountText: 0/", seen);
-                Assert.True(GameObject.Find("MusicPlayer").GetComponent<AudioSource>().isPlaying);
+            using Player player = new Player(language: SystemLanguage.French);
+            string seen = player.Look();
+            Assert.Contains("scene sceneMain", seen);
+            Assert.Contains("PlayWord playword_french", seen);
+            Assert.Contains("CountText: 0/", seen);
+            Assert.True(GameObject.Find("MusicPlayer").GetComponent<AudioSource>().isPlaying);
 
-                player.Run("back");
-                Assert.True(player.Game.Over);
-            }
-            finally
-            {
-                Application.systemLanguage = SystemLanguage.English;
-            }
+            player.Run("back");
+            Assert.True(player.Game.Over);
         }
 
         [Fact]

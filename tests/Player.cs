@@ -16,13 +16,15 @@ namespace TinyDerby.Tests
 
         private readonly bool _ownsPrefs;
 
-        public Player(string prefsFile = null, bool signedIn = false)
+        /// <summary>A new run of the game on a machine in that language (the tests' own, whatever LANG says).</summary>
+        public Player(string prefsFile = null, bool signedIn = false, SystemLanguage language = SystemLanguage.English)
         {
             _ownsPrefs = prefsFile == null;
             PrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "tinyderby-" + Guid.NewGuid() + ".prefs");
             Billing.Store.Reset();
             Social.Reset();
             Social.SignedIn = signedIn;
+            Application.systemLanguage = language;
             UnityEngine.Random.InitState(0);
             UnityEngine.Analytics.Analytics.Events.Clear();
             UnityEngine.Debug.Errors.Clear();

@@ -2,6 +2,7 @@
 // input the host sets for one frame, a 2048x1536 screen, and PlayerPrefs kept in a file the host names.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text.Json;
 
@@ -52,8 +53,12 @@ namespace UnityEngine
 
     public static class Application
     {
-        /// <summary>The system's language; the host sets it (English unless told otherwise).</summary>
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        /// <summary>The system's language, read from the machine's UI culture (LANG); tests may set it.</summary>
+        public static SystemLanguage systemLanguage { get; set; } = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName switch
+        {
+            "en" => SystemLanguage.English, "fr" => SystemLanguage.French, "it" => SystemLanguage.Italian,
+            "de" => SystemLanguage.German, "es" => SystemLanguage.Spanish, "zh" => SystemLanguage.Chinese, _ => SystemLanguage.Unknown
+        };
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static void Quit() { Engine.QuitRequested = true; }
     }
@@ -67,7 +72,7 @@ namespace UnityEngine
         public static void UseFile(string path)
         {
             _file = path;
-            _values = path != null && File.Exists(path)
+            _values = path != null && File.Exists(path) && new FileInfo(path).Length > 0
                 ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(path))
                 : new Dictionary<string, JsonElement>();
         }
