@@ -67,7 +67,9 @@ namespace TinyDerby.Tests
             }
             Assert.Contains("scene sceneWorldMenu_stadium", player.Run("tap WorldButton_stadium", "wait 0.5"));
 
-            player.Run("back", "wait 0.5", "tap Button_Options", "wait 1", "tap UnlockButton", "wait 3", "tap BackButton", "wait 1", "tap Button_Race", "wait 0.5");
+            player.Run("back", "wait 0.5");
+            player.Run(Player.UnlockAll);
+            player.Run("tap Button_Race", "wait 0.5");
             Assert.Contains("scene sceneWorldMenu_forest", player.Run("tap WorldButton_forest", "wait 0.5", "look"));
         }
 

@@ -16,6 +16,9 @@ namespace TinyDerby.Tests
 
         private readonly bool _ownsPrefs;
 
+        /// <summary>From the main menu: the options' unlock, which opens every episode and level, then back.</summary>
+        public static readonly string[] UnlockAll = { "tap Button_Options", "wait 1", "tap UnlockButton", "wait 3", "tap BackButton", "wait 1" };
+
         /// <summary>A new run of the game on a machine in that language (the tests' own, whatever LANG says).</summary>
         public Player(string prefsFile = null, bool signedIn = false, SystemLanguage language = SystemLanguage.English)
         {

@@ -11,7 +11,6 @@ namespace TinyDerby.Tests
     {
         private static readonly string[] OpenLevelOneTutorial = { "tap PlayButton", "wait 1", "tap LevelButton", "wait 1" };
         private static readonly string[] PauseLevelOneRace = OpenLevelOneTutorial.Concat(new[] { "tap NextButton", "wait 3", "tap Button_Pause", "wait 1" }).ToArray();
-        private static readonly string[] UnlockAll = { "tap Button_Options", "wait 1", "tap UnlockButton", "wait 3", "tap BackButton", "wait 1" };
 
         private static bool MusicPlaying => GameObject.Find("MusicPlayer").GetComponent<AudioSource>().isPlaying;
 
@@ -86,7 +85,7 @@ namespace TinyDerby.Tests
         public void SwapTutorialPlaysItsSequenceThenGoesOnOrCloses()
         {
             using var player = new Player();
-            player.Run(UnlockAll);
+            player.Run(Player.UnlockAll);
             player.Run("tap PlayButton", "wait 1", "tap LevelButton 4", "wait 2.5");
             Assert.Contains("Text_Title: SWAP", player.Look());
             Assert.DoesNotContain("Runner1", player.Look());
@@ -142,7 +141,7 @@ namespace TinyDerby.Tests
         public void EveryLevelsTutorialShowsAllItsTextsFilled()
         {
             using var player = new Player();
-            player.Run(UnlockAll);
+            player.Run(Player.UnlockAll);
             var opened = new HashSet<string>();
             foreach (string world in new[] { "stadium", "city", "forest", "mines" })
             {
