@@ -52,31 +52,38 @@ namespace TinyDerby.Host
         {
             string[] words = command.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0 || Over) return;
-            switch (words[0])
+            try
             {
-                case "tap":
-                    Tap(words[1], words.Length > 2 ? int.Parse(words[2]) : 1);
-                    break;
-                case "touch":
-                    Input.SetTouch(Number(words[1]), Number(words[2]));
-                    Frames(1);
-                    break;
-                case "back":
-                    Input.SetKeyDown(KeyCode.Escape);
-                    Frames(1);
-                    break;
-                case "wait":
-                    Wait(Number(words[1]));
-                    break;
-                case "look":
-                    Look();
-                    break;
-                case "quit":
-                    Over = true;
-                    break;
-                default:
-                    _output.WriteLine("unknown command: " + words[0]);
-                    break;
+                switch (words[0])
+                {
+                    case "tap":
+                        Tap(words[1], words.Length > 2 ? int.Parse(words[2]) : 1);
+                        break;
+                    case "touch":
+                        Input.SetTouch(Number(words[1]), Number(words[2]));
+                        Frames(1);
+                        break;
+                    case "back":
+                        Input.SetKeyDown(KeyCode.Escape);
+                        Frames(1);
+                        break;
+                    case "wait":
+                        Wait(Number(words[1]));
+                        break;
+                    case "look":
+                        Look();
+                        break;
+                    case "quit":
+                        Over = true;
+                        break;
+                    default:
+                        _output.WriteLine("unknown command: " + words[0]);
+                        break;
+                }
+            }
+            catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+            {
+                _output.WriteLine("bad command: " + command);
             }
         }
 

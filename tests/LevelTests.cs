@@ -1,18 +1,19 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Xunit;
 
 namespace TinyDerby.Tests
 {
     public class LevelTests
     {
-        private static Level Parse(string runners, string flyers = "", string subRunners = "") =>
+        private static Level Parse(string runners, string flyers = "", string subRunners = "", string trackSpeed = "280") =>
             new Level(new List<string>
             {
                 "#,a comment line,World,mines",
                 "World,forest",
                 "Style,turbo",
                 "Decor,decor_forest",
-                "TrackSpeed,280",
+                "TrackSpeed," + trackSpeed,
                 "Tutorial,Tutorial_Hazard_Ghost",
                 "HazardDeck,3,,2,0,1,4",
                 "Flyers," + flyers,
@@ -47,6 +48,15 @@ namespace TinyDerby.Tests
             Assert.Equal(new[] { TrackNodesEnum.boost, TrackNodesEnum.slow, TrackNodesEnum.knockout, TrackNodesEnum.swap, TrackNodesEnum.ghost }, System.Array.ConvertAll(deck, d => d.Type));
             Assert.Equal(new[] { 3, 2, 0, 1, 4 }, System.Array.ConvertAll(deck, d => d.Usage));
             Assert.Equal(10, level.GetHazardToolsTotalNumber());
+        }
+
+        [Fact]
+        public void ADecimalTrackSpeedReadsTheSameOnAMachineWithACommaDecimalSeparator()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try { Assert.Equal(282.5f, Parse("ritsuki", trackSpeed: "282.5").GetTrackSpeed()); }
+            finally { CultureInfo.CurrentCulture = culture; }
         }
 
         [Theory]

@@ -14,6 +14,7 @@ namespace TinyDerby.Tests
             Assert.Contains("PlayWord playword_french", seen);
             Assert.Contains("CountText: 0/", seen);
             Assert.True(GameObject.Find("MusicPlayer").GetComponent<AudioSource>().isPlaying);
+            Assert.Equal(3, player.Run("tap", "wait soon", "touch 5").Split("bad command").Length - 1);
 
             player.Run("back");
             Assert.True(player.Game.Over);

@@ -325,6 +325,21 @@ namespace TinyDerby.Tests
         }
 
         [Fact]
+        public void FlyersOnlyNightLevelKeepsItsFlyersDarkInADecorWithoutItsDarkBottom()
+        {
+            using Player player = new Player();
+            Level level = new Level(new System.Collections.Generic.List<string> { "World,stadium", "Decor,decor_city_night", "TrackSpeed,270",
+                "HazardDeck,3,3,3,2,0", "Flyers,fumiki,twinflyer,twinflyer", "Runners", "SubRunners", "SkyTrack,none,none,none,none,none,none,none,none,none,none,finish", "IsBottomDark,false" }, ',');
+            level.SetLabel("1-1");
+            GameObject.Find("GameData").GetComponent<GameData>().GameLevels[0] = level;
+            Resources.Load<GameObject>("decor_city_night").transform.Find("Bottom_Layer_Dark").gameObject.SetActive(false);
+            player.Run("tap Button_Race", "tap WorldButton_stadium", "tap LevelButton", "wait 1", "tap NextButton", "wait 3");
+            Assert.Equal(270, GameObject.Find("Ground_Layer").GetComponent<Scrolling>().Speed);
+            Assert.Equal(3, Live<Racer>().Length);
+            Assert.DoesNotContain(Live<Racer>(), flyer => flyer.IsLighted());
+        }
+
+        [Fact]
         public void WoodpeckerKnocksOutTheFlyerJustAheadAndAWoodpeckerHitIsReported()
         {
             void Peck(string world, int level, int seed, RacersEnum target, int reports, double progress)

@@ -49,7 +49,7 @@ namespace TinyDerby.Tests
 
             Assert.DoesNotContain("scene sceneTutorial_Hazard_Knockout", player.Run("tap Button_Tutorial_Hazard_Knockout", "wait 1"));
             Assert.True(MusicPlaying);
-            player.Run("tap Button_Tutorial_HowToPlay", "wait 1");
+            player.Run("tap Button_Tutorial_HowToPlay", "tap Button_Tutorial_HowToPlay", "wait 1");
             string opened = player.Look();
             Assert.Contains("scene sceneTutorial_HowToPlay", opened);
             Assert.Contains("MenuTitle: TUTORIALS", opened);
@@ -108,7 +108,7 @@ namespace TinyDerby.Tests
         {
             using var player = new Player();
             player.Run(PauseLevelOneRace);
-            Assert.Contains("scene sceneTutorial_HowToPlay", player.Run("tap Button_Tutorial", "wait 1"));
+            Assert.Contains("scene sceneTutorial_HowToPlay", player.Run("tap Button_Tutorial", "tap Button_Tutorial", "wait 1"));
             string opened = player.Look();
             Assert.Contains("Text_Title: HOW TO PLAY", opened);
             Assert.Contains("LevelLabel: 1-1", opened);

@@ -796,6 +796,7 @@ public class World : MonoBehaviour
 		{
 			_pauseTutorialButton.GetComponent<AudioSource>().Play();
 			
+			StopCoroutine("WaitForEndOfTutorialButtonSound");
 			StartCoroutine("WaitForEndOfTutorialButtonSound");
 		}
 	}
@@ -1058,7 +1059,7 @@ public class World : MonoBehaviour
 		{
 
 			// Extract light sources
-			List<GameObject>	aLightSources	= _groundTrackScript.GetLightSources();
+			List<GameObject>	aLightSources	= _level.HasRunners() ? _groundTrackScript.GetLightSources() : new List<GameObject>();
 			
 			// Test racers for illuminated runners
 			for ( int i = 0; i < _flyers.Count; i++ )
@@ -2051,7 +2052,7 @@ public class World : MonoBehaviour
 			// Set racer initial position on track
 			if ( aBottomRacers[j] != RacersEnum.blocker )																						// Logiquement identique au channel ground
 			{
-				_bottomers[ _bottomers.Count - 1 ].transform.position	= new Vector2(	transform.position.x + 100 + j * K_INITIAL_SEPARATION_RUNNERS,
+				_bottomers[ _bottomers.Count - 1 ].transform.position	= new Vector2(	transform.position.x + 100 + aInitialPositionOnTrack * K_INITIAL_SEPARATION_RUNNERS,
 					aTrackYPosition );
 				aInitialPositionOnTrack++;
 			}

@@ -191,6 +191,7 @@ namespace UnityEngine
             object[] args = m.GetParameters().Length == 1 ? new[] { value } : new object[0];
             return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, args), methodName);
         }
+        public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c._name == methodName);
 
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);

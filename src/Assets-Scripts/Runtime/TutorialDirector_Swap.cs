@@ -41,6 +41,7 @@ public class TutorialDirector_Swap : MonoBehaviour
 		{
 			if (isAnimatedSequence)
 			{
+				tapEnabled = false;
 				if (SceneManager.GetSceneByName("sceneTutorials").isLoaded || SceneManager.GetSceneByName("sceneGame").isLoaded)
 				{
 					SceneManager.UnloadSceneAsync(SceneManager.GetActiveScene().name);
@@ -131,6 +132,11 @@ public class TutorialDirector_Swap : MonoBehaviour
 
 	public void OnAnimationSequenceFadeOutDone()
 	{
+		if (!tapEnabled)
+		{
+			return;
+		}
+		tapEnabled = false;
 		if (SceneManager.GetSceneByName("sceneTutorials").isLoaded || SceneManager.GetSceneByName("sceneGame").isLoaded)
 		{
 			SceneManager.UnloadSceneAsync(SceneManager.GetActiveScene().name);

@@ -98,6 +98,7 @@ public class TutorialsMenuButton : MonoBehaviour
 		this.GetComponent<AudioSource>().Play();
 		if (_isEnabled)
 		{
+			StopCoroutine("WaitForEndOfSoundAndSendTapMessage");
 			StartCoroutine("WaitForEndOfSoundAndSendTapMessage");
 		}
 	}

@@ -46,7 +46,8 @@ public class AchievementsManager {
 	static public void ReportProgress (string achievementID, double progress) {
 		string mappedAchievementID = achievementID;
 
-		mappedAchievementID = achievementsMappingIOStoAndroid [achievementID];
+		if (achievementsMappingIOStoAndroid.ContainsKey (achievementID))
+			mappedAchievementID = achievementsMappingIOStoAndroid [achievementID];
 		// Report progress on the passed-in parameters using the mapped parameters
 		Social.ReportProgress (mappedAchievementID, progress, (bool result) => {
 				LogAchievementResults(result, achievementID, mappedAchievementID);

@@ -132,7 +132,8 @@ public class Decor : MonoBehaviour {
             }
         }
         else {
-            _bottomLayerDark.SetActive(false);
+            if (_bottomLayerDark != null)
+                _bottomLayerDark.SetActive(false);
             if (_bottomLayerDarkLip != null) {
                 _bottomLayerDarkLip.SetActive(false);
             }

@@ -60,6 +60,7 @@ public class GamePauseFadeInOut : MonoBehaviour
 
     public void StartFadeOut(float aDuration)
     {
+        _fadingIn = false;
         _fadingOut = true;
         _image.enabled = true;
         _duration = aDuration;

@@ -866,7 +866,7 @@ public class Racer : MonoBehaviour
         GameObject tSwappedTwin;
 
         tSwappedTwin = GameObject.Find("World").GetComponent<World>().GetLastRacerOnSpecificTrack(_TrackType);
-        if (tSwappedTwin != this.gameObject)
+        if (tSwappedTwin != this.gameObject && !_Teleporting && !tSwappedTwin.GetComponent<Racer>().IsTeleporting())
         {
             // the message is sent to the two racers to avoid waiting 2 frame updates to have 
             // the teleported racer know the swapping has happened
@@ -1091,6 +1091,7 @@ public class Racer : MonoBehaviour
     public void OnVanishingCompleted()
     {
         Destroy(_Shadow);
+        Destroy(_PackingGizmo);
         Destroy(gameObject);
     }
 

@@ -61,6 +61,7 @@ public class PlayButton:MonoBehaviour {
 
     public void OnTap() {
         GetComponent<AudioSource>().Play();
+        this.StopCoroutine("WaitForEndOfSoundAndSendTapMessage");
         this.StartCoroutine("WaitForEndOfSoundAndSendTapMessage");
     }
 

@@ -75,6 +75,7 @@ public class SceneFadeInOut : MonoBehaviour
 
     public void StartFadeOut(float aDuration, AudioSource aThemeSource = null)
     {
+        _fadingIn = false;
         _fadingOut = true;
         _image.enabled = true;
         _duration = aDuration;

@@ -78,7 +78,7 @@ public class Level
 
             if (_fields[0] == "TrackSpeed")
             {
-                _trackSpeed = float.Parse(_fields[1]);
+                _trackSpeed = float.Parse(_fields[1], System.Globalization.CultureInfo.InvariantCulture);
             }
 
             if (_fields[0] == "Tutorial")
