@@ -52,38 +52,45 @@ namespace TinyDerby.Host
         {
             string[] words = command.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0 || Over) return;
+            string name = null;
+            int index = 1;
+            float x = 0, y = 0;
             try
             {
-                switch (words[0])
-                {
-                    case "tap":
-                        Tap(words[1], words.Length > 2 ? int.Parse(words[2]) : 1);
-                        break;
-                    case "touch":
-                        Input.SetTouch(Number(words[1]), Number(words[2]));
-                        Frames(1);
-                        break;
-                    case "back":
-                        Input.SetKeyDown(KeyCode.Escape);
-                        Frames(1);
-                        break;
-                    case "wait":
-                        Wait(Number(words[1]));
-                        break;
-                    case "look":
-                        Look();
-                        break;
-                    case "quit":
-                        Over = true;
-                        break;
-                    default:
-                        _output.WriteLine("unknown command: " + words[0]);
-                        break;
-                }
+                if (words[0] == "tap") (name, index) = (words[1], words.Length > 2 ? int.Parse(words[2]) : 1);
+                if (words[0] == "touch") (x, y) = (Number(words[1]), Number(words[2]));
+                if (words[0] == "wait") x = Number(words[1]);
             }
             catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
             {
                 _output.WriteLine("bad command: " + command);
+                return;
+            }
+            switch (words[0])
+            {
+                case "tap":
+                    Tap(name, index);
+                    break;
+                case "touch":
+                    Input.SetTouch(x, y);
+                    Frames(1);
+                    break;
+                case "back":
+                    Input.SetKeyDown(KeyCode.Escape);
+                    Frames(1);
+                    break;
+                case "wait":
+                    Wait(x);
+                    break;
+                case "look":
+                    Look();
+                    break;
+                case "quit":
+                    Over = true;
+                    break;
+                default:
+                    _output.WriteLine("unknown command: " + words[0]);
+                    break;
             }
         }
 
