@@ -196,6 +196,8 @@ namespace TinyDerby.Tests
             Put(flyer, flyer.transform.position.x, sky);
             Assert.Null(Place(flyer.transform.position.x, sky + 80));
             Put(flyer, flyer.transform.position.x, sky);
+            Assert.Null(Place(flyer.transform.position.x, sky + 90));
+            Put(flyer, flyer.transform.position.x, sky - 150);
             Assert.NotNull(Place(flyer.transform.position.x, sky + 90));
         }
 
@@ -239,6 +241,20 @@ namespace TinyDerby.Tests
                 Put(twin, light.transform.position.x);
                 Assert.True(Until(player, twin.IsLighted, 0.1f));
                 Assert.Matches("twinrunner_sprite_[0-3]", twin.GetComponent<SpriteRenderer>().sprite.name);
+
+                // a twin held in the dark is let go once a light shows it is no good guy
+                Racer blocker = All(RacersEnum.blocker)[0];
+                object HeldBy() => typeof(Racer).GetField("_Blocker", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(twin);
+                foreach (GameObject lamp in GameObject.Find("GroundTrack").GetComponent<PlayTrack>().GetLightSources())
+                    lamp.transform.position = new Vector3(blocker.transform.position.x + 1000, lamp.transform.position.y, 0);
+                Put(twin, blocker.transform.position.x - 150);
+                player.Run("wait 0.1");
+                Assert.False(twin.IsLighted());
+                Assert.Same(blocker.gameObject, HeldBy());
+                light.transform.position = new Vector3(twin.transform.position.x, light.transform.position.y, 0);
+                player.Run("wait 0.1");
+                Assert.True(twin.IsLighted());
+                Assert.Null(HeldBy());
             }
         }
 

@@ -857,10 +857,10 @@ public class World : MonoBehaviour
 		// Initialize local return value
 		bool	aCollisionFound		= false;
 		
-		// Calculate X and Y for current test position from first click and step number
+		// Calculate X for current test position from first click and step number, Y from the track where the hazard is laid
 		float aTestUWorldPosX	= aUWorldPosX - gameObject.transform.position.x + aStepNumber * K_OPENAREACHECKING_PIXELS_SHIFT;
 		
-		float aTestUWorldPosY	= aUWorldPosY - gameObject.transform.position.y;
+		float aTestUWorldPosY	= aTrack.transform.position.y - gameObject.transform.position.y;
 		
 		// Extract track informations
 		List<GameObject> aTrackRacers	= GetRacersForTrack( aTrack );
@@ -1647,6 +1647,10 @@ public class World : MonoBehaviour
 						}
 					} // Fin de test de blocage entre les racers et le blocker
 					
+					aRacers[i].GetComponent<Racer>().Block ( null );
+				}
+				else
+				{
 					aRacers[i].GetComponent<Racer>().Block ( null );
 				}
 			} // Fin channel
