@@ -54,12 +54,12 @@ namespace TinyDerby.Host
             if (words.Length == 0 || Over) return;
             string name = null;
             int index = 1;
-            float x = 0, y = 0;
+            float x = 0, y = 0, seconds = 0;
             try
             {
                 if (words[0] == "tap") (name, index) = (words[1], words.Length > 2 ? int.Parse(words[2]) : 1);
                 if (words[0] == "touch") (x, y) = (Number(words[1]), Number(words[2]));
-                if (words[0] == "wait") x = Number(words[1]);
+                if (words[0] == "wait") seconds = Number(words[1]);
             }
             catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
             {
@@ -80,7 +80,7 @@ namespace TinyDerby.Host
                     Frames(1);
                     break;
                 case "wait":
-                    Wait(x);
+                    Wait(seconds);
                     break;
                 case "look":
                     Look();
