@@ -214,13 +214,13 @@ public class PlayTrack : MonoBehaviour
 			switch (_Type)
 			{
 				case TrackTypesEnum.sky:
-					_tunnelObjects.Add((GameObject)Instantiate(_DecorObject.GetComponent<Decor>().Sky.ShortTunnel));
+					_tunnelObjects.Add(Instantiate(_DecorObject.GetComponent<Decor>().Sky.ShortTunnel));
 					break;
 				case TrackTypesEnum.ground:
-		            _tunnelObjects.Add((GameObject) Instantiate(_DecorObject.GetComponent<Decor>().Ground.ShortTunnel));
+		            _tunnelObjects.Add(Instantiate(_DecorObject.GetComponent<Decor>().Ground.ShortTunnel));
                     break;
             	case TrackTypesEnum.bottom:
-					_tunnelObjects.Add((GameObject)Instantiate(_DecorObject.GetComponent<Decor>().Bottom.ShortTunnel));
+					_tunnelObjects.Add(Instantiate(_DecorObject.GetComponent<Decor>().Bottom.ShortTunnel));
 					break;
             }
         }
@@ -229,13 +229,13 @@ public class PlayTrack : MonoBehaviour
 			switch (_Type)
 			{
 				case TrackTypesEnum.sky:
-					_tunnelObjects.Add((GameObject)Instantiate(_DecorObject.GetComponent<Decor>().Sky.MediumTunnel));
+					_tunnelObjects.Add(Instantiate(_DecorObject.GetComponent<Decor>().Sky.MediumTunnel));
 					break;
 				case TrackTypesEnum.ground:
-					_tunnelObjects.Add((GameObject)Instantiate(_DecorObject.GetComponent<Decor>().Ground.MediumTunnel));
+					_tunnelObjects.Add(Instantiate(_DecorObject.GetComponent<Decor>().Ground.MediumTunnel));
 					break;
             	case TrackTypesEnum.bottom:
-                	_tunnelObjects.Add((GameObject)Instantiate(_DecorObject.GetComponent<Decor>().Bottom.MediumTunnel));
+                	_tunnelObjects.Add(Instantiate(_DecorObject.GetComponent<Decor>().Bottom.MediumTunnel));
                 	break;
             }
         }
@@ -244,13 +244,13 @@ public class PlayTrack : MonoBehaviour
 			switch (_Type)
 			{
 				case TrackTypesEnum.sky:
-					_tunnelObjects.Add((GameObject)Instantiate(_DecorObject.GetComponent<Decor>().Sky.LongTunnel));
+					_tunnelObjects.Add(Instantiate(_DecorObject.GetComponent<Decor>().Sky.LongTunnel));
 					break;
 				case TrackTypesEnum.ground:
-					_tunnelObjects.Add((GameObject)Instantiate(_DecorObject.GetComponent<Decor>().Ground.LongTunnel));
+					_tunnelObjects.Add(Instantiate(_DecorObject.GetComponent<Decor>().Ground.LongTunnel));
 					break;
             	case TrackTypesEnum.bottom:
-					_tunnelObjects.Add((GameObject)Instantiate(_DecorObject.GetComponent<Decor>().Bottom.LongTunnel));
+					_tunnelObjects.Add(Instantiate(_DecorObject.GetComponent<Decor>().Bottom.LongTunnel));
 					break;
             }
         }
@@ -259,13 +259,13 @@ public class PlayTrack : MonoBehaviour
 			switch (_Type)
 			{
 				case TrackTypesEnum.sky:
-					_tunnelObjects.Add((GameObject)Instantiate(_DecorObject.GetComponent<Decor>().Sky.ExtraLongTunnel));
+					_tunnelObjects.Add(Instantiate(_DecorObject.GetComponent<Decor>().Sky.ExtraLongTunnel));
 					break;
 				case TrackTypesEnum.ground:
-					_tunnelObjects.Add((GameObject)Instantiate(_DecorObject.GetComponent<Decor>().Ground.ExtraLongTunnel));
+					_tunnelObjects.Add(Instantiate(_DecorObject.GetComponent<Decor>().Ground.ExtraLongTunnel));
 					break;
             	case TrackTypesEnum.bottom:
-					_tunnelObjects.Add((GameObject)Instantiate(_DecorObject.GetComponent<Decor>().Bottom.ExtraLongTunnel));
+					_tunnelObjects.Add(Instantiate(_DecorObject.GetComponent<Decor>().Bottom.ExtraLongTunnel));
 					break;
             }
         }

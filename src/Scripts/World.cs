@@ -199,7 +199,7 @@ public class World : MonoBehaviour
 		if (Main.IsDeviceiPhoneX (false))
 		{
 
-			_decorObject.transform.position = (Vector2) new	Vector2 (_decorObject.transform.position.x - 200f, _decorObject.transform.position.y);
+			_decorObject.transform.position = new Vector2 (_decorObject.transform.position.x - 200f, _decorObject.transform.position.y);
 
 		}
 
@@ -1162,11 +1162,11 @@ public class World : MonoBehaviour
 		
 		if ( _level.HasBottomRacers() )
 		{
-			_sprintBannerObject.transform.position	= (Vector2) new Vector2(  _sprintBannerObject.transform.position.x, K_FINALSPRINT_LABEL_HEIGHT_BOTTOM ); 
+			_sprintBannerObject.transform.position	= new Vector2(  _sprintBannerObject.transform.position.x, K_FINALSPRINT_LABEL_HEIGHT_BOTTOM ); 
 		}
 		else
 		{
-			_sprintBannerObject.transform.position	= (Vector2) new Vector2( _sprintBannerObject.transform.position.x, K_FINALSPRINT_LABEL_HEIGHT_NOBOTTOM );
+			_sprintBannerObject.transform.position	= new Vector2( _sprintBannerObject.transform.position.x, K_FINALSPRINT_LABEL_HEIGHT_NOBOTTOM );
 		}
 		
 		_sprintBannerObject.transform.localScale	= new Vector3 ( 0.1f, 0.1f, 0.1f);			// On réduit la sprite (avec un ratio hauteur/longeur identique)
@@ -1363,7 +1363,7 @@ public class World : MonoBehaviour
 
 		aNumberOfRemainingHazards	+= _uiHazardPanel.GetComponent<HazardPanel>().GetRemainingNumberOfHazardsByType( TrackNodesEnum.knockout );
 
-		if ( (int)aNumberOfRemainingHazards >= (int)_crashDummyState )
+		if ( aNumberOfRemainingHazards >= (int)_crashDummyState )
 		{
 			// Enough knockout hazards remain (placed or in the panel) to finish off the crashdummy,
 			// so the race ending is held up

@@ -195,7 +195,7 @@ public class GameData : MonoBehaviour
     
         if (tCount<=50)
         {
-            double tPercent= (((double)tCount/50.0))*100.0f;
+            double tPercent= (tCount/50.0)*100.0f;
             if (tPercent>100.0f) tPercent=100.0f; 
             AchievementsManager.ReportProgress("achievement_tinyderby_eviltwin_50darkknockouts",  tPercent) ;
         }
@@ -228,7 +228,7 @@ public class GameData : MonoBehaviour
 
         if (tCount<=10)
         {
-            double tPercent= (((double)tCount/10.0))*100.0f;
+            double tPercent= (tCount/10.0)*100.0f;
             if (tPercent>100.0f) tPercent=100.0f; 
             AchievementsManager.ReportProgress("achievement_tinyderby_crashdummy_10destructions",  tPercent) ;
         }
@@ -260,9 +260,8 @@ public class GameData : MonoBehaviour
         }
 
 
-        System.Collections.Generic.IEnumerable<Level> tLevelsEnumerable= tLevelsList.AsEnumerable<Level>();
         // custom order by 
-        System.Collections.Generic.List<Level> tLevelsOrderedWorld = tLevelsEnumerable.OrderBy(aLevel => aLevel.GetWorld()).ToList();
+        System.Collections.Generic.List<Level> tLevelsOrderedWorld = tLevelsList.OrderBy(aLevel => aLevel.GetWorld()).ToList();
 
         // game levels order by! 
         GameLevels= new Level[tLevelsOrderedWorld.Count];

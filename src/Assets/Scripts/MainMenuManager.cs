@@ -44,8 +44,7 @@ public class MainMenuManager:MonoBehaviour {
     }
 
     public void OnChangeWorldSelection(int aWorldNameIndex) {
-        WorldsEnum worldName = (WorldsEnum)aWorldNameIndex;
-        _selectedWorld = worldName;
+        _selectedWorld = (WorldsEnum)aWorldNameIndex;
         _mainScript.ChangeSelectedWorld(_selectedWorld);
     }
 

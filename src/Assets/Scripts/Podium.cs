@@ -1,14 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using System;
 
 public class Podium : MonoBehaviour
 {
-    public Podium()
-    {
-    }
-
     private List<RacersEnum> _rankedRacersNames = new List<RacersEnum>();
     private List<GameObject> _winners = new List<GameObject>();
     private List<GameObject> _noPodiumGoodGuys = new List<GameObject>();
@@ -204,7 +199,7 @@ public class Podium : MonoBehaviour
         // consistantly until we've taken everybody who is not on the podium in
         // consideration. We will preferably align this to the center of what was
         // the initial scene claim.
-        float vXPosition = (_noPodiumGoodGuysPositionMarker.gameObject.transform.position.x - (((float)(_noPodiumGoodGuys.Count - 1)) / 2f) *
+        float vXPosition = (_noPodiumGoodGuysPositionMarker.gameObject.transform.position.x - ((_noPodiumGoodGuys.Count - 1) / 2f) *
             (_noPodiumGoodGuys[0].GetComponent<Renderer>().bounds.size.x + K_GOODGUYS_SPACING));
 
         // Now distribute them.
@@ -486,7 +481,7 @@ public class Podium : MonoBehaviour
         LeanTween.rotateAround(_shootingStar, new Vector3(0f, 0f, 1f), 360f, K_SHOOTING_STAR_DURATION);
         Vector2 vMove = new Vector2(aStarCounter.GetComponent<StarCounter>().GetFirstEmptyStar().transform.position.x,
                 aStarCounter.GetComponent<StarCounter>().GetFirstEmptyStar().transform.position.y);
-        LeanTween.move(_shootingStar, vMove, K_SHOOTING_STAR_DURATION).setOnComplete(new Action<object>(TimeoutShootingStar)).setOnCompleteParam(aStarCounter);
+        LeanTween.move(_shootingStar, vMove, K_SHOOTING_STAR_DURATION).setOnComplete(TimeoutShootingStar).setOnCompleteParam(aStarCounter);
     }
 
     private void TimeoutShootingStar(object aStarCounter)

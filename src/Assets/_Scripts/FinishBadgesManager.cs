@@ -30,7 +30,7 @@ public class FinishBadgesManager : MonoBehaviour {
 				BadgeTextObject = child.gameObject;
 			}
 		}
-		BadgeTextObject.GetComponent<SpriteRenderer>().sprite = (Sprite)Resources.Load<Sprite>("finish_badge_text_" + aRank.ToString() + "_" + aRacer.GetComponent<Racer>().BadgeTextColor.ToString());
+		BadgeTextObject.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("finish_badge_text_" + aRank.ToString() + "_" + aRacer.GetComponent<Racer>().BadgeTextColor.ToString());
 		if(aRank == 1) {
 			BadgeTextObject.gameObject.transform.position = new Vector2(BadgeTextObject.gameObject.transform.position.x - 2.0f, BadgeTextObject.gameObject.transform.position.y);
 		}

@@ -66,7 +66,7 @@ public class PodiumLocalizer : MonoBehaviour {
     public void SetNewEpisodePopupDescription(WorldsEnum aWorld, bool isToBuy) {
         if (isToBuy) {
             NewEpisodePopupDescription.fontSize = _localization.NewEpisodePopupToBuyDescriptionFontSize;
-            NewEpisodePopupDescription.text = Regex.Unescape(_localization.NewEpisodePopupToBuyDescriptionPart1).ToString() + " " + ((int)(aWorld) + 1).ToString() + Regex.Unescape(_localization.NewEpisodePopupToBuyDescriptionPart2);
+            NewEpisodePopupDescription.text = Regex.Unescape(_localization.NewEpisodePopupToBuyDescriptionPart1) + " " + ((int)(aWorld) + 1).ToString() + Regex.Unescape(_localization.NewEpisodePopupToBuyDescriptionPart2);
         }
         else {  //unlocked
             NewEpisodePopupDescription.fontSize = _localization.NewEpisodePopupUnlockedDescriptionFontSize;
