@@ -1576,8 +1576,8 @@ public class World : MonoBehaviour
 	{
 		
 		Gizmos.color = Color.red;
-		Gizmos.DrawLine (new Vector3 (650f, 768f), new Vector3 (650f, -768f));
-		Gizmos.DrawLine (new Vector3 (-904f, 768f), new Vector3 (-904f, -768f));
+		Gizmos.DrawLine (new Vector3 (Racer.K_X_MAX, 768f), new Vector3 (Racer.K_X_MAX, -768f));
+		Gizmos.DrawLine (new Vector3 (Racer.K_X_MIN, 768f), new Vector3 (Racer.K_X_MIN, -768f));
 		
 		Gizmos.color = Color.yellow;
 		Gizmos.DrawLine (new Vector3 (530f, 768f), new Vector3 (530f, -768f));

@@ -583,22 +583,22 @@ public class GameData : MonoBehaviour
         int tLanguageToLoad= PlayerPrefs.GetInt("PP_Language"); 
         switch(tLanguageToLoad)
         {
-            case 1: 
+            case (int)LocalizationsEnum.english: 
                 CurrentLocalization=LocalizationPackageEnglish;
                 break;
-            case 2: 
+            case (int)LocalizationsEnum.french: 
                 CurrentLocalization=LocalizationPackageFrench;
                 break;
-            case 3:
+            case (int)LocalizationsEnum.italian:
                 CurrentLocalization=LocalizationPackageItalian;
                 break;
-            case 4:
+            case (int)LocalizationsEnum.german:
                 CurrentLocalization=LocalizationPackageGerman;
                 break;
-            case 5:
+            case (int)LocalizationsEnum.spanish:
                 CurrentLocalization=LocalizationPackageSpanish;
                 break;
-            case 6:
+            case (int)LocalizationsEnum.chinese:
                 CurrentLocalization=LocalizationPackageChinese;
                 break; 
                 
@@ -644,19 +644,19 @@ public class GameData : MonoBehaviour
         {
             case 0: 
                 return GetDefaultLanguage(); 
-            case 1: 
+            case (int)LocalizationsEnum.english: 
                 return LocalizationsEnum.english; 
-            case 2: 
+            case (int)LocalizationsEnum.french: 
                 return LocalizationsEnum.french; 
-            case 3: 
+            case (int)LocalizationsEnum.italian: 
                 return LocalizationsEnum.italian; 
-            case 4: 
+            case (int)LocalizationsEnum.german: 
                 return LocalizationsEnum.german; 
                  
-            case 5: 
+            case (int)LocalizationsEnum.spanish: 
                 return LocalizationsEnum.spanish; 
 
-            case 6: 
+            case (int)LocalizationsEnum.chinese: 
                 return LocalizationsEnum.chinese; 
         }
         return LocalizationsEnum.english; 
