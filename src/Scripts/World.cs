@@ -268,14 +268,14 @@ public class World : MonoBehaviour
 			_bottomTrackObject	=	GameObject.Find("BottomTrack");
 			_bottomTrackScript	=	_bottomTrackObject.GetComponent<PlayTrack>();
 
-			float aGroundTrackVerticalShift	= 0f;																									// La décalage verticale de la voie du channel water
+			float aBottomTrackVerticalShift	= 0f;																									// La décalage verticale de la voie du channel water
 			if ( _level.HasSubRunners() )
 			{
-				aGroundTrackVerticalShift	= K_PLAYTRACK_GROUND_VERTICAL_SHIFT;
+				aBottomTrackVerticalShift	= K_PLAYTRACK_GROUND_VERTICAL_SHIFT;
 			}
 
 			_bottomTrackScript.Initialize (TrackTypesEnum.bottom, _level.GetNodes(TrackTypesEnum.bottom),						// Seulement si le channel water est utilisé on instancie les objet de la voie du water channel
-												_level.GetTrackSpeed(), _decorScript.GetBottomCruisingLevel() + aGroundTrackVerticalShift, 
+												_level.GetTrackSpeed(), _decorScript.GetBottomCruisingLevel() + aBottomTrackVerticalShift, 
 												_hazardSprites,
 												_decorObject,
 												_level
@@ -352,16 +352,16 @@ public class World : MonoBehaviour
 		
 		_pauseTutorialButton = GameObject.Find("Button_Tutorial");
 		
-		Sprite[] aCrossedTutorialSprites = Resources.LoadAll<Sprite>("PauseMenuButtons");
+		Sprite[] aPauseMenuButtonSprites = Resources.LoadAll<Sprite>("PauseMenuButtons");
 
 		if ( _level.GetTutorial() != TutorialsEnum.none )
 		{
-			_pauseTutorialButton.GetComponent<Image>().sprite	= aCrossedTutorialSprites[3];
+			_pauseTutorialButton.GetComponent<Image>().sprite	= aPauseMenuButtonSprites[3];
 			_pauseTutorialButton.GetComponent<Button>().enabled	= true;
 		}
 		else
 		{
-			_pauseTutorialButton.GetComponent<Image>().sprite	= aCrossedTutorialSprites[4];
+			_pauseTutorialButton.GetComponent<Image>().sprite	= aPauseMenuButtonSprites[4];
 			_pauseTutorialButton.GetComponent<Button>().enabled	= false;
 		}
 		

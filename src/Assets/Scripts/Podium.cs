@@ -313,7 +313,7 @@ public class Podium : MonoBehaviour
         Vector2 vPositionOffset = PrepareRacer(_crashedRacer, RacersEnum.crashdummy, true);
         _crashedRacer.transform.position = new Vector2(vRacerMarker.x + vPositionOffset.x, vRacerMarker.y + vPositionOffset.y);
 
-        if (_crashDummyState != CrashDummyStatesEnum.rightende)
+        if (_crashDummyState != CrashDummyStatesEnum.destroyed)
         {
             float vAlpha = 0.4f;
             _crashedRacer.GetComponent<SpriteRenderer>().color = new Color(_crashedRacer.GetComponent<SpriteRenderer>().color.r, _crashedRacer.GetComponent<SpriteRenderer>().color.g,
@@ -435,7 +435,7 @@ public class Podium : MonoBehaviour
             _miniStars[6].GetComponent<SpriteRenderer>().sprite = _starSpriteOn;
         }
 
-        if (_crashDummyState != CrashDummyStatesEnum.nodummy && _crashDummyState == CrashDummyStatesEnum.rightende)
+        if (_crashDummyState != CrashDummyStatesEnum.nodummy && _crashDummyState == CrashDummyStatesEnum.destroyed)
         {
             int vStarLocation = 6;
             if (_hasChampion)

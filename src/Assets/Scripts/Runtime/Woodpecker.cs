@@ -194,8 +194,8 @@ public class Woodpecker : MonoBehaviour
 				}
 
 				float ownPosX = this.gameObject.transform.position.x + (this.gameObject.GetComponent<BoxCollider2D>().size.x / 2.0f);
-				float targetPosX = (_competitors[i].transform.position.x - (_competitors[i].GetComponent<BoxCollider2D>().size.x / 2.0f)) - ownPosX;
-				if (targetPosX > K_MIN_DISTANCE_FOR_TARGET_ELIGIBILITY && targetPosX < 10.0f) //checks if he's not too far (gap between them is small)
+				float distanceToTarget = (_competitors[i].transform.position.x - (_competitors[i].GetComponent<BoxCollider2D>().size.x / 2.0f)) - ownPosX;
+				if (distanceToTarget > K_MIN_DISTANCE_FOR_TARGET_ELIGIBILITY && distanceToTarget < 10.0f) //checks if he's not too far (gap between them is small)
 				{
 					_currentTarget = _competitors[i];
 					break;

@@ -111,7 +111,6 @@ public enum CrashDummyStatesEnum
 {
     destroyed = 0,
     dead = destroyed,
-    rightende = destroyed,
     onehitpoint = 1,
     twohitpoints = 2,
     threehitpoints = 3,
