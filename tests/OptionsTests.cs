@@ -108,7 +108,7 @@ namespace TinyDerby.Tests
             Assert.Equal(EpisodeAvailabilityEnum.unlocked, Data.GetEpisodeAvailability(WorldsEnum.city));
             Level first = Data.GameLevels[0];
             first.CheckAndSetBestScore(3);
-            TutorialsEnum cityTutorial = Data.GameLevels.First(l => l.GetWorld() == WorldsEnum.city && l.GetTutorial() != TutorialsEnum.none).GetTutorial();
+            TutorialsEnum cityTutorial = Data.GameLevels.First(l => l.GetWorld() == WorldsEnum.city && l.GetTutorial() != TutorialsEnum.Tutorial_None).GetTutorial();
             Data.SetTutorialAsAvailable(cityTutorial);
             player.Run("tap Button_Options", "wait 1", "tap MusicButton", "wait 1", "tap SoundButton", "wait 1", "tap ResetButton", "wait 1");
             AssertShows(player.Look(), "ResetPopupTitle: " + Texts("english").ResetGamePopupTitle);

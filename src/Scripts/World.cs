@@ -354,7 +354,7 @@ public class World : MonoBehaviour
 		
 		Sprite[] aPauseMenuButtonSprites = Resources.LoadAll<Sprite>("PauseMenuButtons");
 
-		if ( _level.GetTutorial() != TutorialsEnum.none )
+		if ( _level.GetTutorial() != TutorialsEnum.Tutorial_None )
 		{
 			_pauseTutorialButton.GetComponent<Image>().sprite	= aPauseMenuButtonSprites[3];
 			_pauseTutorialButton.GetComponent<Button>().enabled	= true;
@@ -723,7 +723,7 @@ public class World : MonoBehaviour
 		}
 		
 		// A wounded-out crash dummy is no longer in the racers list
-		if ( _crashDummyState == CrashDummyStatesEnum.dead )
+		if ( _crashDummyState == CrashDummyStatesEnum.destroyed )
 		{
 			_crashDummy.GetComponent<Racer>().Pause( aDoPause );
 		}
@@ -792,7 +792,7 @@ public class World : MonoBehaviour
 	// EFF	:																								OK
 	public void OnTutorialButton()
 	{
-		if ( _level.GetTutorial() != TutorialsEnum.none )
+		if ( _level.GetTutorial() != TutorialsEnum.Tutorial_None )
 		{
 			_pauseTutorialButton.GetComponent<AudioSource>().Play();
 			
@@ -1150,7 +1150,7 @@ public class World : MonoBehaviour
 		}
 		
 		// A wounded-out crash dummy is no longer in the racers list
-		if ( _crashDummyState == CrashDummyStatesEnum.dead )
+		if ( _crashDummyState == CrashDummyStatesEnum.destroyed )
 		{
 			_crashDummy.SendMessage ( "OnSprint" );
 		}
@@ -1338,7 +1338,7 @@ public class World : MonoBehaviour
 	private bool HoldUpRaceEndingForCrashDummy()
 	{
 
-		if ( _crashDummyState == CrashDummyStatesEnum.nodummy || _crashDummyState == CrashDummyStatesEnum.dead )		// Si pas de dummy dans le niveau ou dummy hors course
+		if ( _crashDummyState == CrashDummyStatesEnum.nodummy || _crashDummyState == CrashDummyStatesEnum.destroyed )		// Si pas de dummy dans le niveau ou dummy hors course
 		{
 			return false;
 		}
@@ -2199,7 +2199,7 @@ public class World : MonoBehaviour
 	{
 		_crashDummyState	= (CrashDummyStatesEnum) _crashDummy.GetComponent<Runner>().GetCrashDummyHitPoints();
 
-		if ( _crashDummyState == CrashDummyStatesEnum.dead )
+		if ( _crashDummyState == CrashDummyStatesEnum.destroyed )
 		{
 			RemoveRacer( _crashDummy );
 		}

@@ -310,7 +310,7 @@ public class GameData : MonoBehaviour
         {
             if (GameLevels[i].GetWorld()<aWorld)
             {
-                if (GameLevels[i].GetTutorial()!=TutorialsEnum.none)
+                if (GameLevels[i].GetTutorial()!=TutorialsEnum.Tutorial_None)
                     SetTutorialAsAvailable( GameLevels[i].GetTutorial());
             }   
         }

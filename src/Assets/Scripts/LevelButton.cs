@@ -46,7 +46,7 @@ public class LevelButton : MonoBehaviour
       _numberTextObject.GetComponent<Text>().text = aNumber;
       _starCounterObject.GetComponent<LevelButtonStarCounter>().SetStars(_level.GetStarPotential(), _level.GetStarRating(), _level.GetWorld(), _locked, _level.GetStyle());
 
-      if(_level.GetTutorial() == TutorialsEnum.none)
+      if(_level.GetTutorial() == TutorialsEnum.Tutorial_None)
       {
          _tutorialMarkerObject.SetActive(false);
       }

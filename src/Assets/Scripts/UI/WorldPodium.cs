@@ -335,7 +335,7 @@ public class WorldPodium : MonoBehaviour
         }
 
         // Was the crash dummy destroyed.
-        if (aCrashDummyState == CrashDummyStatesEnum.dead)
+        if (aCrashDummyState == CrashDummyStatesEnum.destroyed)
         {
             _achievementFlags.EarnedCrashDummyDestructionStar = true;
         }

@@ -89,7 +89,6 @@ public enum LevelStylesEnum
 public enum TutorialsEnum
 {
     Tutorial_None,
-    none = Tutorial_None,
     Tutorial_HowToPlay,
     Tutorial_Hazard_Knockout,
     Tutorial_Character_Champion,
@@ -110,7 +109,6 @@ public enum TutorialsEnum
 public enum CrashDummyStatesEnum
 {
     destroyed = 0,
-    dead = destroyed,
     onehitpoint = 1,
     twohitpoints = 2,
     threehitpoints = 3,
